@@ -1,0 +1,45 @@
+using log4net;
+using System;
+using System.Configuration;
+
+namespace Mireno.Common
+{
+    public class LogHelper
+    {        
+        /// <summary>
+        /// One shared logger named "MIRENOLog", resolved once in the static constructor.
+        /// </summary>
+        private static readonly ILog _debugLogger;
+        private static bool IsLogEnabled;
+
+        private static ILog GetLogger(string logName)
+        {
+            return LogManager.GetLogger(logName);
+        }
+
+        /// <summary>
+        /// Reads IsLogEnabled once per app domain; a config change after first use has no effect
+        /// until restart. A missing or empty value turns logging off, and a value Convert.ToBoolean
+        /// cannot parse throws, so the type fails to initialize.
+        /// </summary>
+        static LogHelper()
+        {
+            _debugLogger = GetLogger("MIRENOLog");
+            if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["IsLogEnabled"]))
+            {
+                IsLogEnabled = Convert.ToBoolean(ConfigurationManager.AppSettings["IsLogEnabled"]);
+            }
+            else
+            {
+                IsLogEnabled = false;
+            }
+        }
+
+        public static void WriteDebugLog(string message)
+        {
+            // The message is passed as a format string, so braces in it are read as placeholders.
+            if (IsLogEnabled)
+                _debugLogger.DebugFormat(message);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MIRENO_UI
+{
+    interface IServiceForm
+    {
+        void formRedirect(bool isNgEcat, string projectId, string projectName);
+        /// <summary>
+        /// The export operation passes true here, and import uses the three-argument overload.
+        /// </summary>
+        void formRedirect(bool isNgEcat, string projectId, string projectName, bool isExportFromHybris);
+    }
+}

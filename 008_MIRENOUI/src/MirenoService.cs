@@ -1,0 +1,71 @@
+using System.ServiceModel;
+using System.Windows.Forms;
+
+namespace MIRENO_UI
+{
+    // Create a 'SERVICE CONTRACT'.
+    [ServiceContract]
+    public interface IMirenoService
+    // NOTE : This interface contain the method which we can trigger from another program.
+    {
+        // Create 'Method' under the contract.
+        [OperationContract]
+        void ImportToHybris(bool isNgEcat, string projectId, string projectName);
+        [OperationContract]
+        void ExportFromHybris(bool isNgEcat, string projectId, string projectName);
+    }
+
+    // Create a class which implements that service contract.
+    [ServiceBehavior(UseSynchronizationContext = true)]
+    public class MirenoService : IMirenoService
+    {
+        /// <summary>
+        /// With UseSynchronizationContext, calls run on the context captured when the host opened.
+        /// The form access below depends on that being the UI thread.
+        /// </summary>
+        public void ExportFromHybris(bool isNgEcat, string projectId, string projectName)
+        {
+            try
+            {
+                IServiceForm currentForm = null;
+                // The first open form implementing IServiceForm receives the call. If none is
+                // open, currentForm stays null and the call throws.
+                foreach (Form open in Application.OpenForms)
+                {
+                    currentForm = open as IServiceForm;
+
+                    if (currentForm != null)
+                        break;
+                }               
+                currentForm.formRedirect(isNgEcat, projectId, projectName, true);
+            }
+            catch (System.Exception e)
+            {
+                // Only the message reaches the caller as a fault. The exception type and stack
+                // trace are not sent.
+                throw new FaultException(e.Message);
+            }
+        }
+        public void ImportToHybris(bool isNgEcat, string projectId, string projectName)
+        {
+
+            try
+            {
+                IServiceForm currentForm = null;
+                foreach (Form open in Application.OpenForms)
+                {
+                    currentForm = open as IServiceForm;
+
+                    if (currentForm != null)
+                        break;
+                }
+                // Import uses the overload without the export flag.
+                currentForm.formRedirect(isNgEcat, projectId, projectName);
+            }
+            catch (System.Exception e)
+            {
+                throw new FaultException(e.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Telvovel.XBF.Rules
+{
+   public class DataChangeEventArgs : EventArgs
+   {
+      private int _parameterID;
+      /// <summary>
+      /// Get the ID of the parameter whose value has changed.
+      /// </summary>
+      public int ParameterID
+      {
+         get { return _parameterID; }
+      }
+      /// <summary>
+      /// Construct a new DataChangeEventArgs instance.
+      /// </summary>
+      public DataChangeEventArgs(int parameterID)
+      {
+         // Only positive IDs are accepted. Zero or a negative value throws, although the exception
+         // type names a null argument.
+         if (parameterID <= 0)
+         {
+            throw new ArgumentNullException("parameterID");
+         }
+         _parameterID = parameterID;
+      }
+   }
+}
