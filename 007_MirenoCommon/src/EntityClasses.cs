@@ -201,4 +201,64 @@ namespace Mireno.Common
 
         public string STATUS { get; set; }
     }
+
+    [Serializable]
+    [GeneratedCode("xsd", "4.6.1055.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PROJECTATTRIBUTES_LIST
+    {
+        public PROJECTATTRIBUTES_LISTJOB JOB { get; set; }
+    }
+
+    [Serializable]
+    [GeneratedCode("xsd", "4.6.1055.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PROJECTTAG
+    {
+        public PROJECTTAGATTRIBUTES_LIST ATTRIBUTES_LIST { get; set; }
+
+        [XmlArrayItem("BASEUNIT", IsNullable = false)]
+        public PROJECTTAGBASEUNIT[] BASEUNITS { get; set; }
+
+        [XmlAttribute()]
+        public string NAME { get; set; }
+
+        [XmlAttribute()]
+        public string ECAT_TAGID { get; set; }
+
+        [XmlAttribute()]
+        public string LAST_MODIFIED { get; set; }
+    }
+
+    [Serializable]
+    [GeneratedCode("xsd", "4.6.1055.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PROJECTTAGSTAGBASEUNITSBASEUNITATTRIBUTES_LISTETO
+    {
+        [XmlAttribute()]
+        public string ETODESCRIPTION { get; set; }
+
+        [XmlText()]
+        public string Value { get; set; }
+    }
+
+    [Serializable]
+    [GeneratedCode("xsd", "4.6.1055.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PROJECTTAGSTAGBASEUNITSBASEUNITCOMPONENTSCOMPONENTATTRIBUTES_LISTETO
+    {
+        [XmlAttribute()]
+        public string ETODESCRIPTION { get; set; }
+
+        [XmlText()]
+        public string Value { get; set; }
+    }
 }
