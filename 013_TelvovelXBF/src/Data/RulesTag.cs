@@ -527,7 +527,7 @@ namespace Telvovel.XBF.Data
             }
 
             IEnumerable<KeyValuePair<string, object>> updatedParameterValues = null;
-            if (inlineCalc.Execute(this.TagDOM.RootElement, out updatedParameterValues, throwException: false))
+            if (inlineCalc.Execute(this.TagDOM.RootElement, ref updatedParameterValues, showMessages: false))
             {
                 bool createParamsIfMissing = true;
                 bool updateRulesForMissingParams = true;
@@ -661,7 +661,7 @@ namespace Telvovel.XBF.Data
             {
                 // Parameters reload their DOM values only; rules values are not touched because
                 // the tag is now unbound.
-                parameter.RefreshFromDOM(refreshRulesValues: false);
+                parameter.RefreshFromDOM();
             }
 
             _isRulesValidationRequired = TagDOM.IsRulesValidationRequired;
@@ -898,9 +898,9 @@ namespace Telvovel.XBF.Data
                 if (skippedUpdates.Count > 0)
                 {
                     // Updates with no matching parameter go straight to the rules, but only when
-                    // requested, bound and the rules state is StartUpdatingDone; otherwise they
+                    // requested, bound and the rules state is Initialized; otherwise they
                     // are dropped.
-                    if (updateRulesForMissingParams && IsRulesBound && Rules.State == RulesState.StartUpdatingDone)
+                    if (updateRulesForMissingParams && IsRulesBound && Rules.State == RulesState.Initialized)
                     {
                         Rules.SetValue(skippedUpdates);
                     }
@@ -926,7 +926,7 @@ namespace Telvovel.XBF.Data
         {
             // Make sure the tag's ProdName is available so that the update information can be gathered.
             // It is found here "./TAG/ProdName"
-            string pdsg = tag.GetElementValueAsString("ProdName", throwIfElementNotFound: true);
+            string pdsg = tag.GetElementValueAsString("ProdName", searchDescendants: true);
             if (pdsg.Length == 0)
             {
                 throw new TagUpdateException("Unable to determine tag's PDSG.");
@@ -1304,7 +1304,7 @@ namespace Telvovel.XBF.Data
 
             int id = ID;
             if (tagElement.GetElementValueAsInt("./TAG/lTagID") != id &&
-                tagElement.SetElementValue("./TAG/lTagID", id))
+                XBDom.SetElementValue(tagElement, "./TAG/lTagID", id))
             {
                 isDirty = true;
             }
@@ -1318,7 +1318,7 @@ namespace Telvovel.XBF.Data
 
             string tagName = Name;
             if (tagElement.GetElementValueAsString("./TAG/TagName") != tagName &&
-                tagElement.SetElementValue("./TAG/TagName", tagName))
+                XBDom.SetElementValue(tagElement, "./TAG/TagName", tagName))
             {
                 isDirty = true;
             }
@@ -1332,7 +1332,7 @@ namespace Telvovel.XBF.Data
 
             string partNumber = PartNumber;
             if (tagElement.GetElementValueAsString("./TAG/PartNumber") != partNumber &&
-                tagElement.SetElementValue("./TAG/PartNumber", partNumber))
+                XBDom.SetElementValue(tagElement, "./TAG/PartNumber", partNumber))
             {
                 isDirty = true;
             }
@@ -1346,7 +1346,7 @@ namespace Telvovel.XBF.Data
 
             DateTime lastModified = LastModified;
             if (tagElement.GetElementValueAsDateTime("./TAG/LastModified") != lastModified &&
-                tagElement.SetElementValue("./TAG/LastModified", lastModified))
+                XBDom.SetElementValue(tagElement, "./TAG/LastModified", lastModified))
             {
                 isDirty = true;
             }
@@ -1360,7 +1360,7 @@ namespace Telvovel.XBF.Data
 
             string sessionID = SessionID;
             if (tagElement.GetElementValueAsString("./TAG/SessionID") != sessionID &&
-                tagElement.SetElementValue("./TAG/SessionID", sessionID))
+                XBDom.SetElementValue(tagElement, "./TAG/SessionID", sessionID))
             {
                 isDirty = true;
             }
@@ -1381,7 +1381,7 @@ namespace Telvovel.XBF.Data
 
             string version = Version;
             if (tagElement.GetElementValueAsString("./TAG/TagVersion") != version &&
-                tagElement.SetElementValue("./TAG/TagVersion", version))
+                XBDom.SetElementValue(tagElement, "./TAG/TagVersion", version))
             {
                 isDirty = true;
             }
@@ -1394,14 +1394,14 @@ namespace Telvovel.XBF.Data
             }
 
             if (tagElement.GetElementValueAsString("./TAG/L3Rules/Project/Application/System/Product/TagVersion/Value") != version &&
-                tagElement.SetElementValue("./TAG/L3Rules/Project/Application/System/Product/TagVersion/Value", version))
+                XBDom.SetElementValue(tagElement, "./TAG/L3Rules/Project/Application/System/Product/TagVersion/Value", version))
             {
                 isDirty = true;
             }
 
             string valid = XBDom.FormatValueForXML(Valid);
             if (tagElement.GetElementValueAsString("./TAG/Valid") != valid &&
-                tagElement.SetElementValue("./TAG/Valid", valid))
+                XBDom.SetElementValue(tagElement, "./TAG/Valid", valid))
             {
                 isDirty = true;
             }

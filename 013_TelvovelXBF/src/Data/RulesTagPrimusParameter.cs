@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Telvovel.XBF.Messager;
 using Telvovel.XBF.Rules;
 
 namespace Telvovel.XBF.Data

@@ -3,7 +3,6 @@ namespace XBF110 {
 
     
     [ComImportAttribute()]
-    [TypeIdentifierAttribute()]
     [GuidAttribute("7FECAB1D-FC2E-4CEC-A05C-B0BB2939C953")]
     public interface _Request {
         

@@ -10,7 +10,6 @@ namespace BT2CONFIGINTERFACELib
 	/// </summary>
 	[ComImport()]
 	[Guid("0748AA2F-5641-11D3-9854-00104BCD0EE9")]
-	[TypeIdentifier()]
 	public interface IBT2ConfigurationLibrary
 	{
 		/// <summary>

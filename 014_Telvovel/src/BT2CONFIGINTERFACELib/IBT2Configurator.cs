@@ -11,7 +11,6 @@ namespace BT2CONFIGINTERFACELib
 	/// </summary>
 	[ComImport()]
 	[Guid("E0404303-060B-11D2-A3AE-00609729C9B1")]
-	[TypeIdentifier()]
 	public interface IBT2Configurator
 	{
 		IBT2ParameterBase Parameters

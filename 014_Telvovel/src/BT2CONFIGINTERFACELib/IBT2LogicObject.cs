@@ -9,7 +9,6 @@ namespace BT2CONFIGINTERFACELib
 	/// IBT2Parameter.
 	/// </summary>
 	[ComImport()]
-	[TypeIdentifier()]
 	[Guid("E0404304-060B-11D2-A3AE-00609729C9B1")]
 	public interface IBT2LogicObject
 	{

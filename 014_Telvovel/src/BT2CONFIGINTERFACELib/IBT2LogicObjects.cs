@@ -9,7 +9,6 @@ namespace BT2CONFIGINTERFACELib
 	/// COM collection of logic objects; Count and the indexer bind by DispId.
 	/// </summary>
 	[ComImport()]
-	[TypeIdentifier()]
 	[Guid("E0404305-060B-11D2-A3AE-00609729C9B1")]
 	public interface IBT2LogicObjects
 	{

@@ -11,7 +11,6 @@ namespace BT2CONFIGINTERFACELib
 	/// </summary>
 	[ComImport()]
 	[Guid("E0404307-060B-11D2-A3AE-00609729C9B1")]
-	[TypeIdentifier()]
 	public interface IBT2Parameter : IBT2LogicObject
 	{
 		string Name

@@ -8,7 +8,6 @@ namespace BT2PROXYDATALib
 	/// Members carry implicit values 0 to 5; reordering changes what the COM side receives.
 	/// </summary>
 	[Guid("094FB2B3-258C-11D2-9791-00104BCD0EE9")]
-	[TypeIdentifier("8a8ed5a1-51ba-11d3-984f-00104bcd0ee9", "BT2PROXYDATALib.BT2DataType")]
 	public enum BT2DataType
 	{
 		bt2dtString,

@@ -8,7 +8,6 @@ namespace BT2PROXYDATALib
 	/// COM interface for one column of a parameter's value table.
 	/// </summary>
 	[ComImport()]
-	[TypeIdentifier()]
 	[Guid("8A8ED5B3-51BA-11D3-984F-00104BCD0EE9")]
 	public interface IBT2ParameterColumn
 	{

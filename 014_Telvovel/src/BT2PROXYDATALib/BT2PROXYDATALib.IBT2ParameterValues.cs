@@ -10,7 +10,6 @@ namespace BT2PROXYDATALib
 	/// </summary>
 	[ComImport()]
 	[Guid("8A8ED5B5-51BA-11D3-984F-00104BCD0EE9")]
-	[TypeIdentifier()]
 	public interface IBT2ParameterValues
 	{
 		int RowCount {

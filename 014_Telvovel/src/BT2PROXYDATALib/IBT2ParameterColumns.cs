@@ -9,7 +9,6 @@ namespace BT2PROXYDATALib
 	/// COM collection of parameter columns.
 	/// </summary>
 	[ComImport()]
-	[TypeIdentifier()]
 	[Guid("8A8ED5B1-51BA-11D3-984F-00104BCD0EE9")]
 	public interface IBT2ParameterColumns
 	{

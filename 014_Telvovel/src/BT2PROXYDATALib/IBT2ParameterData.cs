@@ -9,7 +9,6 @@ namespace BT2PROXYDATALib
 	/// </summary>
 	[ComImport()]
 	[Guid("8A8ED5AF-51BA-11D3-984F-00104BCD0EE9")]
-	[TypeIdentifier()]
 	public interface IBT2ParameterData
 	{
 		BT2DataType DataType

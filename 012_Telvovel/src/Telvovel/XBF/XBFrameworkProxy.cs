@@ -100,7 +100,7 @@ namespace Telvovel.XBF
 					// field is nulled so a second pass skips the release.
 					if (_productReportMenu != null)
 					{
-						Marshal.ReleaseComObject(_productReportMenu);
+						ComRelease.Release(_productReportMenu);
 						_productReportMenu = null;
 					}
 
@@ -112,7 +112,7 @@ namespace Telvovel.XBF
 						// instantiator's COM reference is released.
 						_xbfInstantiator.ShutDown(ref cancel);
 
-						Marshal.ReleaseComObject(_xbfInstantiator);
+						ComRelease.Release(_xbfInstantiator);
 						_xbfInstantiator = null;
 					}
 

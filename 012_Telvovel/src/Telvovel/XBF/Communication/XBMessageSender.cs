@@ -1,6 +1,5 @@
 using System;
 
-using Telvovel.XBF.XBCore;
 
 namespace Telvovel.XBF.Communication
 {

@@ -1,4 +1,3 @@
-using Telvovel.XBF.Core;
 
 namespace Telvovel.XBF.Rules
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Telvovel.XBF.Tags;
 
 namespace Telvovel.XBF.Rules
 {

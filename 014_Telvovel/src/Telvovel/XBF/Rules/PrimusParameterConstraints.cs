@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Telvovel.XBF.Core;
 
 namespace Telvovel.XBF.Rules
 {
@@ -425,7 +424,7 @@ namespace Telvovel.XBF.Rules
                     // Duplicate captions throw ArgumentException here.
                     _columns.Add(paramCol.Caption, paramCol);
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(col);
+                ComRelease.Release(col);
                 col = null;
             }
 
@@ -452,18 +451,18 @@ namespace Telvovel.XBF.Rules
                     // Cell j is assumed to belong to column j. A null cell throws here.
                     string rowVal = (row[j]).ToString();
                     paramRow.Properties.Add(colName, rowVal);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(col);
+                    ComRelease.Release(col);
                     col = null;
                 }
                 _rows.Add(paramRow);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
+                ComRelease.Release(row);
                 row = null;
             }
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(paramValues);
+            ComRelease.Release(paramValues);
             paramValues = null;
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(paramColumns);
+            ComRelease.Release(paramColumns);
             paramColumns = null;
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(paramData);
+            ComRelease.Release(paramData);
             paramData = null;
         }
 

@@ -78,7 +78,7 @@ namespace Telvovel.XBF.Rules
 
                         _serverProxy.Dispose();
 
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_library);
+                        ComRelease.FinalRelease(_library);
                         _library = null;
                     }
 
@@ -270,7 +270,7 @@ namespace Telvovel.XBF.Rules
                         // at once and never stored, so neither lookup can find them.
                         if(fullName.IndexOf("Parameters.Quote") == 0)
                         {
-                            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(param);
+                            ComRelease.FinalRelease(param);
                             param = null;
                         }
                         else
@@ -290,7 +290,7 @@ namespace Telvovel.XBF.Rules
 
             // The parameter collection is released here, while the parameters kept in the maps are
             // released one by one in terminateConfigurator.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(paramBase);
+            ComRelease.Release(paramBase);
             paramBase = null;
         }
 
@@ -416,11 +416,11 @@ namespace Telvovel.XBF.Rules
                         var param = _primusParametersByID.First().Value;
                         _primusParametersByID.Remove(key);
 
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(param);
+                        ComRelease.FinalRelease(param);
                         param = null;
                     }
 
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_configurator);
+                    ComRelease.FinalRelease(_configurator);
                     _configurator = null;
 
                     // The handler is detached before the proxy is cleared, so no DataChange

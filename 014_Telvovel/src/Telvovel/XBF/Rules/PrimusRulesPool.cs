@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Telvovel.XBF.Preprocessors;
 
 
 namespace Telvovel.XBF.Rules
@@ -71,7 +70,7 @@ namespace Telvovel.XBF.Rules
          _rulesQueue = new Queue<IPrimusRules>(maxRulesInstances);
          for (int i = 0; i < maxRulesInstances; i++)
          {
-            _rulesQueue.Enqueue(new PrimusRules());
+            _rulesQueue.Enqueue(new PrimusRules(true));
          }
       }
 

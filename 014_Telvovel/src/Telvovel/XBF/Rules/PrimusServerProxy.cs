@@ -61,7 +61,7 @@ namespace Telvovel.XBF.Rules
         int key = kvp.Key ;
         IBT2ServerProxyEvents value = kvp.Value ;
         _serverProxyEvents.Remove(key);
-        int count = System.Runtime.InteropServices.Marshal.ReleaseComObject(value);
+        int count = ComRelease.Release(value);
         // ReleaseComObject returns the remaining reference count; above zero means other holders
         // still keep the COM object alive.
         if (count > 0)
@@ -125,7 +125,7 @@ namespace Telvovel.XBF.Rules
           }
           // Releases the callback even when the ID was never registered, dropping every
           // runtime-callable-wrapper reference at once.
-          System.Runtime.InteropServices.Marshal.FinalReleaseComObject(Events);
+          ComRelease.FinalRelease(Events);
           Events = null;
         }
       }

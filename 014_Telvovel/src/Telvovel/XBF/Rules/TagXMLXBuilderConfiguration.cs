@@ -367,14 +367,14 @@ namespace Telvovel.XBF.Rules
 
 				// Every COM object taken from the engine is released as soon as it is used, so
 				// references are not held until garbage collection.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+				ComRelease.Release(o);
 				o = null;
 			}
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(lo);
+			ComRelease.Release(lo);
 			lo = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(parameterBase);
+			ComRelease.Release(parameterBase);
 			parameterBase = null;
 
 			// No Public group means nothing to replace, so the old Rules element is kept and an
@@ -409,11 +409,11 @@ namespace Telvovel.XBF.Rules
 
 				group.Add(renderParameterTreeNode(o));
 
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+				ComRelease.Release(o);
 				o = null;
 			}
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(lo);
+			ComRelease.Release(lo);
 			lo = null;
 
 			return group;
@@ -449,13 +449,13 @@ namespace Telvovel.XBF.Rules
 			// above are the ones released below.
 			paramNode.Add(renderConstraintColumns(param.Data.Columns, param.Data.Values));
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(values);
+			ComRelease.Release(values);
 			values = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(columns);
+			ComRelease.Release(columns);
 			columns = null;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(pData);
+			ComRelease.Release(pData);
 			pData = null;
 
 			return paramNode;
@@ -475,7 +475,7 @@ namespace Telvovel.XBF.Rules
 				IBT2ParameterColumn col = columns[i];
 				colsNode.Add(renderConstraintColumn(col, i, values));
 
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(col);
+				ComRelease.Release(col);
 				col = null;
 			}
 
@@ -511,7 +511,7 @@ namespace Telvovel.XBF.Rules
 
 				valsNode.Add(renderConstraintColumnValue(valRow, column, columnIndex));
 
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(valRow);
+				ComRelease.Release(valRow);
 				valRow = null;
 			}
 
@@ -574,7 +574,7 @@ namespace Telvovel.XBF.Rules
 			// An empty FullName, as for warranties and blanket quote controls, is expected not to
 			// exist, leaving quantities off and one item per part number.
 			if (rules.ParameterExists(allowOverrideQtyFullName))
-				overrideQtysInGrid = rules.GetParameterValue("Parameters.Public.Switches.bSupportAccQtyOverride");
+				overrideQtysInGrid = (bool)rules.GetParameterValue("Parameters.Public.Switches.bSupportAccQtyOverride");
 
 			// Get a list of all the line item part numbers that are selected
 			IEnumerable<string> selectedLineItems = gridParam.Element("Columns").Elements("Column")
