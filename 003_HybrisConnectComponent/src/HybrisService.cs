@@ -14,13 +14,14 @@ using HybrisConnect.Model;
 using Mireno.Common;
 using Newtonsoft.Json;
 using RestSharp;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using System;
 using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -367,18 +368,19 @@ namespace HybrisConnect.Component
                                 // The retry reuses the same client and headers, and only one retry
                                 // is made.
                                 response = client.GetAsync(servicePath).Result;
+                                responseString = await response.Content.ReadAsStringAsync();
                                 LogHelper.WriteDebugLog("Response Status:" + response.StatusCode + ",Service Response:" + responseString.ToString().Replace("{", "").Replace("}", ""));
                                
                                 if (response.IsSuccessStatusCode)
                                 {
                                     // On a 2xx retry, the new response body is read and
                                     // deserialized into T.
-                                    return Utility.Deserialize<T>(await response.Content.ReadAsStringAsync());
+                                    return Utility.Deserialize<T>(responseString);
                                 }
                                 else
                                 {
-                                    string xmlResponseString = await response.Content.ReadAsStringAsync();
-                                    errorList errorlist = Utility.Deserialize<errorList>(responseString);
+                                    string xmlResponseString = responseString;
+                                    errorList errorlist = Utility.Deserialize<errorList>(xmlResponseString);
                                     LogHelper.WriteDebugLog("Service Status:" + response.StatusCode + ",Reason Phrase:" + response.ReasonPhrase + ",Content:" + xmlResponseString.ToString().Replace("{", "").Replace("}", "") + "  Url:" + response.RequestMessage.RequestUri.AbsoluteUri);
                                     // A failed retry ends as 401 with the errorList message and
                                     // type.

@@ -1,4 +1,4 @@
-namespace MSXML {
+namespace MSXML2 {
     using System.Runtime.InteropServices;
     using System.Reflection;
     using System.Collections;

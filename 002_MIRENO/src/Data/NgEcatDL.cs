@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Runtime.Serialization;
 using System.Net;
 using Mireno.Common;
 using MIRENO.NgModel;
