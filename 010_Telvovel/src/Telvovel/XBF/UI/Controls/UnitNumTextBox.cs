@@ -23,8 +23,7 @@ namespace Telvovel.XBF.UI.Controls
         protected double _min;
         protected double _max;
 
-        protected Unit32.clsUnits _unitConverter =
-            (Unit32.clsUnits) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("95859251-DAF4-11D2-B35B-00400548966B")));
+        protected Unit32.clsUnits _unitConverter = new Unit32.clsUnits();
 
         protected Unit32.UnitCnv _unitType;
 
@@ -36,11 +35,7 @@ namespace Telvovel.XBF.UI.Controls
 
         public UnitNumTextBox()
         {
-            // Created from its CLSID, so that COM class must be registered, otherwise creation
-            // throws.
-            _unitConverter =
-                (Unit32.clsUnits)
-                Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("95859251-DAF4-11D2-B35B-00400548966B")));
+            _unitConverter = new Unit32.clsUnits();
             // Starting in metric makes FormatMetric the active format until the converter's unit
             // system changes.
             _unitConverter.CurrentUnitOfMeasure = Unit32.UnitOfMeasure.nMETRIC;
