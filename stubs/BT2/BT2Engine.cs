@@ -89,7 +89,7 @@ namespace BT2CONFIGINTERFACELib
 
     /// <summary>
     /// Loads a library file. The stand-in file format is one parameter per line:
-    /// FullName[=default value]; lines starting with # are skipped.
+    /// FullName[:string|integer|float|boolean][=default value]; lines starting with # are skipped.
     /// </summary>
     public class BT2ConfigurationLibrary : IBT2ConfigurationLibrary
     {
@@ -199,6 +199,7 @@ namespace BT2CONFIGINTERFACELib
             get { return _value; }
             set
             {
+                value = convert(value);
                 bool changed = !Equals(_value, value);
                 _value = value;
                 if (changed && _configurator.ServerProxy != null)
@@ -208,7 +209,26 @@ namespace BT2CONFIGINTERFACELib
 
         public void LoadValue(object aValue, object aOldValue)
         {
-            _value = aValue;
+            _value = convert(aValue);
+        }
+
+        /// <summary>Stores values in the parameter's data type; booleans accept "-1"/"0" as well as True/False.</summary>
+        private object convert(object value)
+        {
+            if (value == null) return null;
+            string text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+            switch (Data.DataType)
+            {
+                case BT2DataType.bt2dtboolean:
+                    bool b;
+                    return bool.TryParse(text, out b) ? b : text.Length > 0 && Convert.ToDouble(text, System.Globalization.CultureInfo.InvariantCulture) != 0;
+                case BT2DataType.bt2dtInteger:
+                    return text.Length == 0 ? 0 : Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
+                case BT2DataType.bt2dtFloat:
+                    return text.Length == 0 ? 0.0 : Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                default:
+                    return text;
+            }
         }
 
         internal object Default { get; set; }
@@ -224,10 +244,14 @@ namespace BT2CONFIGINTERFACELib
             int id = 0;
             foreach (var definition in definitions)
             {
-                string[] parts = definition.Key.Split('.');
+                string[] parts = definition.Key.Split(':')[0].Split('.');
                 BT2LogicObject group = _parameters;
                 for (int i = 1; i < parts.Length - 1; i++) group = group.GetGroup(parts[i]);
-                var param = new BT2Parameter(this, ++id, definition.Key, definition.Value) { Default = definition.Value };
+                string[] nameType = definition.Key.Split(':');
+                var param = new BT2Parameter(this, ++id, nameType[0], null);
+                if (nameType.Length > 1) param.Data.DataType = (BT2DataType)Enum.Parse(typeof(BT2DataType), "bt2dt" + nameType[1], true);
+                param.LoadValue(definition.Value, null);
+                param.Default = param.Value;
                 ((BT2LogicObjects)group.SubObjects).Items.Add(param);
                 _parameters.ByID.Add(id, param);
             }
