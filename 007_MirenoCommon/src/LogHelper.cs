@@ -2,6 +2,9 @@ using log4net;
 using System;
 using System.Configuration;
 
+// log4net reads its setup from the program's .config file.
+[assembly: log4net.Config.XmlConfigurator(Watch = true)]
+
 namespace Mireno.Common
 {
     public class LogHelper

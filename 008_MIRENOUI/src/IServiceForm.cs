@@ -1,5 +1,9 @@
 namespace MIRENO_UI
 {
+    /// <summary>
+    /// Lets the service locate the hosting form among Application.OpenForms by interface rather
+    /// than by class.
+    /// </summary>
     interface IServiceForm
     {
         void formRedirect(bool isNgEcat, string projectId, string projectName);

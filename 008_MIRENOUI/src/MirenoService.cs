@@ -16,6 +16,10 @@ namespace MIRENO_UI
     }
 
     // Create a class which implements that service contract.
+    /// <summary>
+    /// The host is opened on the UI thread from a form constructor, so operations are dispatched
+    /// onto that thread, as reading Application.OpenForms and opening forms require.
+    /// </summary>
     [ServiceBehavior(UseSynchronizationContext = true)]
     public class MirenoService : IMirenoService
     {
