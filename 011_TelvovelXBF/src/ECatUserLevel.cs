@@ -9,6 +9,9 @@ namespace Telvovel.XBF
         Anonymous = 2,
         SalesOffice = 3,
         Privileged = 4,
-        Engineering = 5
+        Engineering = 5,
+        OrdinaryUser = 6,
+        Quoting = 7,
+        Distributor = 8
     }
 }

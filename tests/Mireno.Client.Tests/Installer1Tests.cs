@@ -22,6 +22,11 @@ public class Installer1Tests
         // Install runs whole under Mono: the ACL steps skip the absent "...\DB" folders and the
         // registry step writes to Mono's file-backed registry, so that key is removed afterwards.
         bool hadKey = Registry.ClassesRoot.OpenSubKey("MIRENO") != null;
+        // The ACL step on an existing database file has no Mono implementation, so the database
+        // the other tests use is set aside while Install runs.
+        var db = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + @"\DB\PMTDB.db";
+        bool hadDb = File.Exists(db);
+        if (hadDb) File.Move(db, db + ".aside");
         try
         {
             // TARGETDIR as the setup passes it: the folder with a trailing separator.
@@ -38,6 +43,7 @@ public class Installer1Tests
         finally
         {
             Directory.Delete(dir, true);
+            if (hadDb) File.Move(db + ".aside", db);
             if (!hadKey) Registry.ClassesRoot.DeleteSubKeyTree("MIRENO", false);
         }
     }
