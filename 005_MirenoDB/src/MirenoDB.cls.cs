@@ -17,7 +17,7 @@ namespace MirenoDB
         {
             // FailIfMissing makes Open throw instead of creating an empty database, so a missing
             // file surfaces as a MirenoDbException from every method rather than as "no rows".
-            this.ConnStr = "Data Source=" + dbPath + ";Version=3;FailIfMissing=True; Foreign Keys=True;";
+            this.ConnStr = "Data Source=" + dbPath + ";Version=3;FailIfMissing=True; Foreign Keys=True;Enlist=False;";
         }
 
         /// <summary>

@@ -24,8 +24,8 @@ namespace MIRENO_UI
     public class MirenoService : IMirenoService
     {
         /// <summary>
-        /// With UseSynchronizationContext, calls run on the context captured when the host opened.
-        /// The form access below depends on that being the UI thread.
+        /// With UseSynchronizationContext, calls run on the context captured when the host opened;
+        /// the form call below is still invoked on the form's own thread.
         /// </summary>
         public void ExportFromHybris(bool isNgEcat, string projectId, string projectName)
         {
@@ -41,7 +41,9 @@ namespace MIRENO_UI
                     if (currentForm != null)
                         break;
                 }               
-                currentForm.formRedirect(isNgEcat, projectId, projectName, true);
+                // Mono's host ignores UseSynchronizationContext, so the call is handed to the
+                // form's UI thread here; on that thread already, Invoke runs it directly.
+                ((Form)currentForm).Invoke(new System.Action(() => currentForm.formRedirect(isNgEcat, projectId, projectName, true)));
             }
             catch (System.Exception e)
             {
@@ -64,7 +66,7 @@ namespace MIRENO_UI
                         break;
                 }
                 // Import uses the overload without the export flag.
-                currentForm.formRedirect(isNgEcat, projectId, projectName);
+                ((Form)currentForm).Invoke(new System.Action(() => currentForm.formRedirect(isNgEcat, projectId, projectName)));
             }
             catch (System.Exception e)
             {

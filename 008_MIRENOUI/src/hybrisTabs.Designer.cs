@@ -150,17 +150,17 @@ namespace MIRENO_UI
             this.PerformLayout();
         }
 
-        private System.Windows.Forms.Label lblProject;
-        private System.Windows.Forms.Label lblQuote;
-        private System.Windows.Forms.CheckedListBox lstTags;
-        private System.Windows.Forms.GroupBox grpSearch;
-        private System.Windows.Forms.TextBox txtSearch;
-        private System.Windows.Forms.Button btnSearch;
-        private System.Windows.Forms.ComboBox cmbProjects;
-        private System.Windows.Forms.ComboBox cmbQuotes;
-        private System.Windows.Forms.TextBox txtDetail;
-        private System.Windows.Forms.Button btnSubmit;
-        private System.Windows.Forms.Button btnRemove;
-        private System.Windows.Forms.Button btnClose;
+        internal System.Windows.Forms.Label lblProject;
+        internal System.Windows.Forms.Label lblQuote;
+        internal System.Windows.Forms.CheckedListBox lstTags;
+        internal System.Windows.Forms.GroupBox grpSearch;
+        internal System.Windows.Forms.TextBox txtSearch;
+        internal System.Windows.Forms.Button btnSearch;
+        internal System.Windows.Forms.ComboBox cmbProjects;
+        internal System.Windows.Forms.ComboBox cmbQuotes;
+        internal System.Windows.Forms.TextBox txtDetail;
+        internal System.Windows.Forms.Button btnSubmit;
+        internal System.Windows.Forms.Button btnRemove;
+        internal System.Windows.Forms.Button btnClose;
     }
 }

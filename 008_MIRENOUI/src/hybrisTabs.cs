@@ -12,6 +12,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Mireno.UI.Tests")]
+
 namespace MIRENO_UI
 {
     /// <summary>
@@ -176,7 +178,9 @@ namespace MIRENO_UI
         {
             using (StringWriter writer = new StringWriter())
             {
-                new XmlSerializer(typeof(HybrisEntity)).Serialize(writer, entity);
+                // No declaration: a StringWriter would declare utf-16 for text sent as UTF-8.
+                using (System.Xml.XmlWriter xml = System.Xml.XmlWriter.Create(writer, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                    new XmlSerializer(typeof(HybrisEntity)).Serialize(xml, entity);
                 return writer.ToString();
             }
         }

@@ -9,7 +9,7 @@ namespace LegacyToHybrisXFer
     public class LegacyECATPull
     {
         private readonly XElement data = XElement.Load(Path.Combine(
-            Path.GetDirectoryName(typeof(LegacyECATPull).Assembly.Location), "legacy-data.xml"));
+            System.AppDomain.CurrentDomain.BaseDirectory, "legacy-data.xml"));
 
         public MSXML2.IXMLDOMDocument2 Pull(ref MSXML2.IXMLDOMDocument2 command)
         {

@@ -623,9 +623,8 @@ namespace MIRENO.BusinessLogic
         }
 
         /// <summary>
-        /// Unlike the lookup and removal methods, this passes ProjectId through unchanged in both
-        /// modes. The modes differ only in the fifth argument: false for the new service, true for
-        /// legacy.
+        /// Like the lookup and removal methods, legacy mode keys the row by the Guid made from the
+        /// project name. The fifth argument is false for the new service and true for legacy.
         /// </summary>
         public void QuoteMappingUpdate(string HybrisProjectId, string HybrisQuoteId, string ProjectId,
             bool IsActive, string QuoteName, string ProjectName)
@@ -639,6 +638,7 @@ namespace MIRENO.BusinessLogic
             else
             {
                 MirenoDBCls objMirenoDBCls = new MirenoDBCls();
+                ProjectId = Utility.GetGuid(ProjectName).ToString();
                 objMirenoDBCls.QuoteMappingUpdate(HybrisProjectId, HybrisQuoteId, ProjectId, IsActive, true, QuoteName,
                     ProjectName);
             }
