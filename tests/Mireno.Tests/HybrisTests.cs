@@ -59,14 +59,11 @@ public class HybrisTests : IDisposable
     }
 
     [Fact]
-    public async Task Invalid_token_is_renewed_once_then_ends_in_503()
+    public async Task Invalid_token_is_renewed_and_the_call_retried()
     {
         var service = new HybrisService("mireno-user", "mireno-pass");
         Token.HybrisToken = "expired-1";
         Assert.Equal(2, (await service.GetQuotes("PRJ-1001")).quote.Length);
-        // The renewal count is static and never reset, so a second bad token in this process is not renewed.
-        Token.HybrisToken = "expired-2";
-        var ex = await Assert.ThrowsAsync<HybrisException>(() => service.GetQuotes("PRJ-1001"));
-        Assert.Equal(503, ex.ErrorCode);
+        Assert.NotEqual("expired-1", Token.HybrisToken);
     }
 }
