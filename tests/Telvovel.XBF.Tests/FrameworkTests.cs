@@ -1,6 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Telvovel.XBF;
+using Telvovel.XBF.Data;
 using Telvovel.XBF.Xml;
 using Xunit;
 
@@ -8,21 +10,25 @@ namespace Telvovel.XBF.Tests
 {
     public class FrameworkTests
     {
-        const string Brand = "Parameters.Public.Session.sBrand";
+        const string Color = "Parameters.Public.ctlConfigure.sColor";
+
+        static XElement Tag(string btl) => XElement.Parse(
+            "<TAGS><TAG><lTagID>7</lTagID><TagName>AHU-1</TagName><ProdName>T1</ProdName><L3Rules><Project><Application><System><Product>" +
+            "<Rules BTLName='" + btl + "' SessionID='S1'><Group FullName='Parameters.Public.ctlConfigure'>" +
+            "<Element FullName='" + Color + "' Value='Red' /><Element FullName='Parameters.Public.ctlConfigure.sModel' Value='K2' />" +
+            "</Group></Rules></Product></System></Application></Project></L3Rules></TAG></TAGS>");
 
         [Fact]
-        public void TagXml_round_trip_keeps_a_changed_parameter()
+        public void TagXml_round_trip_is_unchanged_and_keeps_a_changed_parameter()
         {
-            var xml = "<TAGS><TAG><lTagID>7</lTagID><TagName>AHU-1</TagName><L3Rules><Project><Application><System><Product><Rules><Group>" +
-                      "<Element FullName=\"" + Brand + "\" Value=\"A\" /></Group></Rules></Product></System></Application></Project></L3Rules></TAG></TAGS>";
+            var xml = Tag("Unit.btl").ToString();
             var tag = new TagXBDom(xml);
-            var brand = new TagLocation(Brand);
-            Assert.Equal("A", brand.GetValue(tag));
 
-            brand.SetValue(tag, "B");
-            var reloaded = new TagXBDom(tag.TagsElement.ToString());
-            Assert.Equal("B", brand.GetValue(reloaded));
-            Assert.Equal("AHU-1", (string)reloaded.TagElement.Element("TagName"));
+            Assert.Equal(xml, tag.TagsElement.ToString());
+            Assert.Equal("Red", tag.GetElementRulesParam(Color).Attribute("Value").Value);
+
+            new TagLocation(Color).SetValue(tag, "Blue");
+            Assert.Equal("Blue", new TagLocation(Color).GetValue(new TagXBDom(tag.TagsElement.ToString())));
         }
 
         [Fact]
@@ -38,6 +44,31 @@ namespace Telvovel.XBF.Tests
                 XElement all = proxy.GetTagList("Plant Room A");
                 Assert.Equal(new[] { "AHU-1", "CH-2" }, all.Elements("TAG").Select(t => (string)t.Element("Name")));
                 Assert.Equal("CH-2", (string)proxy.GetTagList("Plant Room A", "130200").Element("TAG").Element("Name"));
+            }
+        }
+
+        [Fact]
+        public void SAPXmlRenderer_renders_the_tags_mapped_characteristics()
+        {
+            string bin = Path.GetDirectoryName(typeof(Repository).Assembly.Location);
+            File.WriteAllText(Path.Combine(bin, "RepositorySchema.xsd"), "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='Repository'><xs:complexType>" +
+                "<xs:sequence><xs:any processContents='skip' minOccurs='0' maxOccurs='unbounded'/></xs:sequence><xs:attribute name='schemaVersion' type='xs:int' fixed='2'/></xs:complexType></xs:element></xs:schema>");
+            File.WriteAllText(Path.Combine(bin, "Repository.xml"), "<Repository><Builders><Builder pdsg='T1' name='Test' generateSAPXML='true'><Calculations/><TagProperties/></Builder></Builders></Repository>");
+            using (var proxy = new XBFrameworkProxy("sap-test"))
+            {
+                proxy.Framework.BinPath = "bin"; // relative, so the builder folder E20-II/T1/CODE lies under the working folder
+                string code = proxy.GetBuilderBinPath("T1");
+                Directory.CreateDirectory(code);
+                File.WriteAllText(Path.Combine(code, "T1GUI.xml"), "<GUI><Forms><Form Name='SapConfig' FullName='Parameters.Public.ctlConfigure.sModel'/>" +
+                    "<Form Name='ctlConfigure'><Control FullName='" + Color + "' SapName='COLOR' Models='K1,K2'/><Control FullName='X' SapName='X' Models='K9'/></Form></Forms></GUI>");
+                using (Repository.Open(proxy))
+                {
+                    var render = typeof(Repository).Assembly.GetType("Telvovel.XBF.Data.SAPXmlRenderer").GetMethod("Render");
+                    var inst = ((XElement)render.Invoke(null, new object[] { new TagXBDom(Tag("Unit.btl")) })).Element("CONFIGURATION").Element("INST");
+
+                    Assert.Equal("K2", (string)inst.Attribute("OBJ_KEY"));
+                    Assert.Equal(new[] { "COLOR=Red" }, inst.Element("CSTICS").Elements("CSTIC").Select(c => c.Attribute("CHARC").Value + "=" + c.Attribute("VALUE").Value));
+                }
             }
         }
     }
