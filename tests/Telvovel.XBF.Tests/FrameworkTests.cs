@@ -1,8 +1,11 @@
 using System;
+using System.Data.Odbc;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Microsoft.Win32;
 using Telvovel.XBF.Data;
+using Telvovel.XBF.Rules;
 using Telvovel.XBF.Xml;
 using Xunit;
 
@@ -70,6 +73,42 @@ namespace Telvovel.XBF.Tests
                     Assert.Equal(new[] { "COLOR=Red" }, inst.Element("CSTICS").Elements("CSTIC").Select(c => c.Attribute("CHARC").Value + "=" + c.Attribute("VALUE").Value));
                 }
             }
+        }
+
+        [Fact]
+        public void A_parameter_change_through_PrimusRules_reaches_the_configuration_and_the_tag_xml()
+        {
+            // The configurator's registry entry names the library and the session database's DSN; the
+            // session database is SQLite through unixODBC, with a user DSN file written here.
+            string dir = Path.Combine(Path.GetTempPath(), "mireno-rules-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string btl = Path.Combine(dir, "Unit.btl"), db = Path.Combine(dir, "session.db");
+            File.WriteAllLines(btl, new[] { Color + "=Red", "Parameters.Public.ctlConfigure.sModel=K1", "Parameters.Switches.bLoadingTagFromXML:boolean=false" });
+            File.WriteAllText(Path.Combine(dir, "odbc.ini"), "[MirenoSession]\nDriver=SQLite3\nDatabase=" + db + "\n");
+            Environment.SetEnvironmentVariable("ODBCINI", Path.Combine(dir, "odbc.ini"));
+            using (var key = Registry.LocalMachine.CreateSubKey(@"software\Telvovel Corp.\Configurator\Unit"))
+            {
+                key.SetValue("BTLPath", btl);
+                key.SetValue("ODBC", "MirenoSession");
+            }
+            Func<string, object> session = sql => { using (var cnn = new OdbcConnection("DSN=MirenoSession")) { cnn.Open(); return new OdbcCommand(sql, cnn).ExecuteScalar(); } };
+            session("CREATE TABLE SelectedAccessory (SessionID TEXT, Item TEXT)");
+            session("INSERT INTO SelectedAccessory VALUES ('S1','a'),('1','b'),('S2','c')");
+
+            var config = new TagXMLXBuilderConfiguration(Tag("Unit.btl"));
+            using (var rules = new PrimusRules(true))
+            {
+                rules.LoadConfigurator(config);
+                Assert.Equal("Red", rules.GetParameterValue(Color));
+                Assert.Equal("S2", session("SELECT group_concat(SessionID) FROM SelectedAccessory"));
+
+                rules.SetValue(Color, "Blue");
+                rules.PersistConfiguration(config);
+                Assert.Equal("Blue", rules.GetParameterValue(Color));
+            }
+            var saved = new TagXBDom(config.ToString());
+            Assert.Equal("Blue", new TagLocation(Color).GetValue(saved));
+            Assert.Equal("K2", new TagLocation("Parameters.Public.ctlConfigure.sModel").GetValue(saved));
         }
     }
 }

@@ -217,49 +217,49 @@ namespace Telvovel.XBF.Rules
 
 					// Tables absent from this configurator database are skipped, so a database
 					// holding only some of these tables still clears without error.
-					if (doesTableExist(cnn, "SelectedAccessory"))
+					if (doesTableExist(cmd, "SelectedAccessory"))
 					{
 						cmd.CommandText = cmdBase + "SelectedAccessory" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SelectedBaseUnit"))
+					if (doesTableExist(cmd, "SelectedBaseUnit"))
 					{
 						cmd.CommandText = cmdBase + "SelectedBaseUnit" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SelectedExtendedDescriptions"))
+					if (doesTableExist(cmd, "SelectedExtendedDescriptions"))
 					{
 						cmd.CommandText = cmdBase + "SelectedExtendedDescriptions" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SelectedWarranty"))
+					if (doesTableExist(cmd, "SelectedWarranty"))
 					{
 						cmd.CommandText = cmdBase + "SelectedWarranty" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SuggestedAccMustHaves"))
+					if (doesTableExist(cmd, "SuggestedAccMustHaves"))
 					{
 						cmd.CommandText = cmdBase + "SuggestedAccMustHaves" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SuggestedWarMustHaves"))
+					if (doesTableExist(cmd, "SuggestedWarMustHaves"))
 					{
 						cmd.CommandText = cmdBase + "SuggestedWarMustHaves" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "Summary"))
+					if (doesTableExist(cmd, "Summary"))
 					{
 						cmd.CommandText = cmdBase + "Summary" + cmdWhere;
 						cmd.ExecuteNonQuery();
 					}
 
-					if (doesTableExist(cnn, "SelectedBlanketQuoteControl"))
+					if (doesTableExist(cmd, "SelectedBlanketQuoteControl"))
 					{
 						cmd.CommandText = cmdBase + "SelectedBlanketQuoteControl" + cmdWhere;
 						cmd.ExecuteNonQuery();
@@ -291,13 +291,22 @@ namespace Telvovel.XBF.Rules
 			}
 		}
 
-		private static bool doesTableExist(OdbcConnection cnn, string tableName)
+		private static bool doesTableExist(OdbcCommand cmd, string tableName)
 		{
-			// The restrictions array is catalog, schema, table name, so only the table name
-			// filters the schema query.
-			DataTable tbls = cnn.GetSchema(OdbcMetaDataCollectionNames.Tables, new string[] { null, null, tableName });
-
-			return tbls.Rows.Count > 0;
+			// Mono's System.Data lacks the ODBC metadata that GetSchema reads, so the table is
+			// probed with an empty query inside the session's transaction instead.
+			using (OdbcCommand probe = new OdbcCommand("SELECT 1 FROM " + tableName + " WHERE 1=0", cmd.Connection, cmd.Transaction))
+			{
+				try
+				{
+					probe.ExecuteNonQuery();
+					return true;
+				}
+				catch (OdbcException)
+				{
+					return false;
+				}
+			}
 		}
 
 		private void refreshLineItems(LineItemType lineItemType, PrimusRules rules)
