@@ -7,8 +7,9 @@
  * or ServicePost (POST with an XML body); both deserialize a success body into the requested type
  * and turn failures into HybrisException with a code, description and type. On a 401 whose error
  * type is InvalidTokenError, and while TokenRestCount is still zero, they call resetToken, put the
- * new token into the path and repeat the request once; because the settings, credentials and
- * counter are static, all instances share them and each constructor call overwrites them.
+ * new token into the path and repeat the request once; a retry that succeeds sets the counter back
+ * to zero. Because the settings, credentials and counter are static, all instances share them and
+ * each constructor call overwrites them.
  */
 using HybrisConnect.Model;
 using Mireno.Common;
@@ -56,9 +57,9 @@ namespace HybrisConnect.Component
         static string PASS_PHRASE;
         /// <summary>
         /// Counts successful renewals in resetToken; the retry branches in ServiceCall and
-        /// ServicePost run only while it is zero, and this class only increments it, so after one
-        /// successful renewal later InvalidTokenError replies are reported as errors instead of
-        /// retried.
+        /// ServicePost run only while it is zero, and a retry that succeeds with the renewed token
+        /// sets it back to zero, so a token that expires later is renewed again, while a renewed
+        /// token that is refused as well is reported as an error instead of retried.
         /// </summary>
         static int TokenRestCount = 0;
         /// <summary>
@@ -252,8 +253,8 @@ namespace HybrisConnect.Component
                     // Replacing the shared token here is what the caller relies on when it swaps
                     // the old token for the new one in its request path.
                     Token.HybrisToken = deserial.Deserialize<Rootobject>(tokenresponse).access_token;
-                    // Counting the success is what stops further renewals, since the retry
-                    // branches require TokenRestCount to be zero.
+                    // Counting the success is what stops further renewals until a retry succeeds,
+                    // since the retry branches require TokenRestCount to be zero.
                     TokenRestCount++;
                    
                 }
@@ -330,9 +331,10 @@ namespace HybrisConnect.Component
 
                     LogHelper.WriteDebugLog("Service URL :" + BaseAddress + servicePath);
                     
-                    // Result waits synchronously for the response, and the body is then read with
-                    // await.
-                    HttpResponseMessage response = client.GetAsync(servicePath).Result;
+                    // GetResult waits synchronously for the response and throws the request's own
+                    // exception, so a timeout reaches the TaskCanceledException catch below; the
+                    // body is then read with await.
+                    HttpResponseMessage response = client.GetAsync(servicePath).GetAwaiter().GetResult();
                     var responseString = await response.Content.ReadAsStringAsync();                   
                     LogHelper.WriteDebugLog("Response Status:" + response.StatusCode + ",Service Response:" + responseString.ToString().Replace("{", "").Replace("}", ""));
                     
@@ -351,9 +353,9 @@ namespace HybrisConnect.Component
                         {
                            
                             errorList error = Utility.Deserialize<errorList>(responseString);
-                            // Renewal runs at most once per process: after the first successful
-                            // resetToken, TokenRestCount is 1, so later 401s go to the 503 branch
-                            // below.
+                            // Renewal runs only while TokenRestCount is 0: after a successful
+                            // resetToken it is 1 until a retry succeeds, so until then 401s go to
+                            // the 503 branch below.
                             if (TokenRestCount == 0 && error.errors.type == "InvalidTokenError")
                             {
                                 var oldToken = Token.HybrisToken;
@@ -367,14 +369,15 @@ namespace HybrisConnect.Component
                                 LogHelper.WriteDebugLog("Service URL :" + BaseAddress + servicePath);
                                 // The retry reuses the same client and headers, and only one retry
                                 // is made.
-                                response = client.GetAsync(servicePath).Result;
+                                response = client.GetAsync(servicePath).GetAwaiter().GetResult();
                                 responseString = await response.Content.ReadAsStringAsync();
                                 LogHelper.WriteDebugLog("Response Status:" + response.StatusCode + ",Service Response:" + responseString.ToString().Replace("{", "").Replace("}", ""));
                                
                                 if (response.IsSuccessStatusCode)
                                 {
                                     // On a 2xx retry, the new response body is read and
-                                    // deserialized into T.
+                                    // deserialized into T, and a later expiry may renew again.
+                                    TokenRestCount = 0;
                                     return Utility.Deserialize<T>(responseString);
                                 }
                                 else
@@ -504,8 +507,8 @@ namespace HybrisConnect.Component
                             if (response.StatusCode == HttpStatusCode.Unauthorized)
                             {
                                 errorList error = Utility.Deserialize<errorList>(xmlResponseString);
-                                // The same rule as in ServiceCall applies: one renewal per
-                                // process, and only for InvalidTokenError.
+                                // The same rule as in ServiceCall applies: no renewal after
+                                // one whose retry failed, and only for InvalidTokenError.
                                 if (TokenRestCount == 0 && error.errors.type == "InvalidTokenError")
                                 {
                                     var oldToken = Token.HybrisToken;
@@ -518,7 +521,8 @@ namespace HybrisConnect.Component
                                     if (response.IsSuccessStatusCode)
                                     {
                                         // On a 2xx retry, the second response body is deserialized
-                                        // into T.
+                                        // into T, and a later expiry may renew again.
+                                        TokenRestCount = 0;
                                         return Utility.Deserialize<T>(xmlResponseString);
                                     }
                                     else

@@ -26,6 +26,10 @@ namespace MSXML2 {
     [    ComImport()]
     [    TypeIdentifierAttribute()]
     public interface IXMLDOMNode {
+        // The _VtblGap methods hold the native slots of the members not declared here
+        // (nodeName; nodeType, parentNode; firstChild to nextSibling; insertBefore to definition),
+        // so each declared member lands on its own slot.
+        void _VtblGap1_1();
         /// <summary>
         /// Returns the raw node value as a VARIANT, unlike nodeTypedValue, which converts according
         /// to the node's declared data type.
@@ -39,16 +43,19 @@ namespace MSXML2 {
             [    param: MarshalAs(UnmanagedType.Struct)]
             set;
         }
+        void _VtblGap2_2();
         IXMLDOMNodeList childNodes {
             [    DispId(7)]
             [    return: MarshalAs(UnmanagedType.Interface)]
             get;
         }
+        void _VtblGap3_4();
         IXMLDOMNamedNodeMap attributes {
             [    DispId(12)]
             [    return: MarshalAs(UnmanagedType.Interface)]
             get;
         }
+        void _VtblGap4_12();
         object nodeTypedValue {
             [    DispId(25)]
             [    return: MarshalAs(UnmanagedType.Struct)]

@@ -40,9 +40,9 @@ namespace Mireno.Common
 
         public static void WriteDebugLog(string message)
         {
-            // The message is passed as a format string, so braces in it are read as placeholders.
+            // The message is logged as it is, braces included.
             if (IsLogEnabled)
-                _debugLogger.DebugFormat(message);
+                _debugLogger.Debug(message);
         }
     }
 }

@@ -10,8 +10,8 @@ namespace MIRENO_UI
         private ServiceHost MessageServiceHost = null;
 
         /// <summary>
-        /// These static fields hold the project of the open quote screen; the import path assigns
-        /// them only when no screen is open.
+        /// These static fields hold the project of the open quote screen; both paths assign them
+        /// only when no screen is open.
         /// </summary>
         public static string ProjectName;
         public static string ProjectId;
@@ -58,9 +58,6 @@ namespace MIRENO_UI
         /// <param name="projectName"></param>
         public void formRedirect(bool isNgEcat, string projectId, string projectName)
         {
-            // An import always clears the export flag so it is not carried over from an earlier
-            // export.
-            IsExportFromHybris = false;
             bool isWindowOpen = false;
             foreach (Form formDetails in Application.OpenForms)
             {
@@ -82,6 +79,9 @@ namespace MIRENO_UI
             }
             if (!isWindowOpen)
             {
+                // An import clears the export flag so it is not carried over from an earlier
+                // export; an open screen keeps its own.
+                IsExportFromHybris = false;
                 ProjectName = projectName;
                 ProjectId = projectId;
                 IsNgEcat = isNgEcat;
@@ -103,10 +103,6 @@ namespace MIRENO_UI
         /// <param name="projectName"></param>
         public void formRedirect(bool isNgEcat, string projectId, string projectName, bool isExportFromHybris)
         {
-            ProjectName = projectName;
-            ProjectId = projectId;
-            IsNgEcat = isNgEcat;
-            IsExportFromHybris = isExportFromHybris;
             bool isWindowOpen = false;
             foreach (Form formDetails in Application.OpenForms)
             {
@@ -122,6 +118,10 @@ namespace MIRENO_UI
             }
             if (!isWindowOpen)
             {
+                ProjectName = projectName;
+                ProjectId = projectId;
+                IsNgEcat = isNgEcat;
+                IsExportFromHybris = isExportFromHybris;
                 hybrisTabs tabView = new hybrisTabs()
                 {
                     StartPosition = FormStartPosition.CenterScreen,

@@ -187,7 +187,7 @@ namespace MIRENO_UI
 
         private static void Report(Exception ex)
         {
-            LogHelper.WriteDebugLog(ex.ToString().Replace("{", "{{").Replace("}", "}}"));
+            LogHelper.WriteDebugLog(ex.ToString());
             ShowMessage(ex is HybrisException hybrisError ? hybrisError.ErrorDescription : ex.Message);
         }
     }

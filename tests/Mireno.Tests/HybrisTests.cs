@@ -65,5 +65,8 @@ public class HybrisTests : IDisposable
         Token.HybrisToken = "expired-1";
         Assert.Equal(2, (await service.GetQuotes("PRJ-1001")).quote.Length);
         Assert.NotEqual("expired-1", Token.HybrisToken);
+        // A token that expires later in the same process is renewed again.
+        Token.HybrisToken = "expired-2";
+        Assert.Equal(2, (await service.GetQuotes("PRJ-1001")).quote.Length);
     }
 }

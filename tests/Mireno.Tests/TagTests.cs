@@ -1,4 +1,8 @@
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using MIRENO.Model.UI;
 using Mireno.Common;
 using Xunit;
 
@@ -32,6 +36,12 @@ public class TagTests
         var all = service.GetTags(Legacy, null).TAG;
         Assert.Equal(new[] { "AHU-1", "CH-2", "XR-3" }, all.Select(t => t.TagName));
         Assert.Equal(new[] { "0", "2", "0" }, all.Select(t => t.ValidForImport));
+        // The tag list is written and read back as XML.
+        var serializer = new XmlSerializer(typeof(TagEntityList));
+        var text = new StringWriter();
+        serializer.Serialize(text, new TagEntityList { TAG = all });
+        var read = (TagEntityList)serializer.Deserialize(new StringReader(text.ToString()));
+        Assert.Equal(new[] { "0", "2", "0" }, read.TAG.Select(t => t.ValidForImport));
         bool isXr = false;
         var tags = service.GetTags(Legacy, null, ref isXr).TAG;
         Assert.True(isXr);
@@ -45,8 +55,16 @@ public class TagTests
     }
 
     [Fact]
-    public void Unknown_legacy_project_ends_in_LegacyECatException()
+    public void Unknown_legacy_project_ends_in_LegacyECatException_with_the_components_message()
     {
-        Assert.Throws<LegacyECatException>(() => new MIRENO.Service(false).GetTags("No Such Project", null));
+        var ex = Assert.Throws<LegacyECatException>(() => new MIRENO.Service(false).GetTags("No Such Project", null));
+        Assert.EndsWith("Project not found: No Such Project", ex.Message);
+    }
+
+    [Fact]
+    public async Task Unknown_NgEcat_project_keeps_the_services_status()
+    {
+        var ex = await Assert.ThrowsAsync<EcatServiceException>(() => new MIRENO.Data.NgEcatDL().GetTags("Tag/GetTagListEx?projectId=00000000-0000-0000-0000-000000000001"));
+        Assert.Equal(404, ex.ErrorCode);
     }
 }

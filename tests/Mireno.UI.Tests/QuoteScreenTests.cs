@@ -139,6 +139,24 @@ public class QuoteScreenTests : IClassFixture<ProgramFixture>
     }
 
     [Fact]
+    public void Export_while_a_screen_is_open_leaves_its_project_alone()
+    {
+        ProgramFixture.Client(c => c.ImportToHybris("Plant Room A"));
+        var screen = program.Screen(s => s.lstTags.Items.Count > 0);
+        // The "already open" boxes are closed as they come up.
+        var boxes = new System.Collections.Generic.List<string>();
+        using (new System.Threading.Timer(_ => program.OnUi(() =>
+        {
+            foreach (var box in Application.OpenForms.OfType<Form>().Where(f => f != program.Host && !(f is hybrisTabs)).ToList()) { boxes.Add(box.Text); box.Close(); }
+            return 0;
+        }), null, 300, 300))
+            ProgramFixture.Client(c => c.ImportFromQuotePro("Export Check"));
+        Assert.Equal(("Plant Room A", false), (ServiceForm.ProjectName, ServiceForm.IsExportFromHybris));
+        Assert.Equal(2, boxes.Count);
+        program.OnUi(() => { screen.Close(); return 0; });
+    }
+
+    [Fact]
     public void A_failing_catalogue_shows_its_message_and_the_screen_stays_open()
     {
         ProgramFixture.Client(c => c.ImportToHybris("No Such Project"));

@@ -351,10 +351,9 @@ namespace MIRENO.BusinessLogic
                 // ProjectID goes into the relative URL as given, e.g.
                 // "Tag/GetTagListEx?projectId=123".
                 var url = string.Format("Tag/GetTagListEx?projectId={0}", ProjectID);
-                // Because the call blocks on Result, a failure in the asynchronous call arrives
-                // wrapped in an AggregateException. The general catch below then passes on its
-                // InnerException.
-                List<MIRENO.NgModel.Tag> tagList = ngService.GetTags(url).Result;
+                // GetAwaiter().GetResult() blocks like Result but throws the call's own
+                // exception, so a service error reaches the EcatServiceException catch below.
+                List<MIRENO.NgModel.Tag> tagList = ngService.GetTags(url).GetAwaiter().GetResult();
                 TagEntityList tagTrans = new TagEntityList();
                 tagTrans.TAG = new List<TagEntity>();
                 foreach (MIRENO.NgModel.Tag tag in tagList)
@@ -393,7 +392,7 @@ namespace MIRENO.BusinessLogic
             }
             catch (Exception e)
             {
-                throw new Mireno.Common.PMTBLException("Error in MIRENO BusinessLayer Component", e.InnerException);
+                throw new Mireno.Common.PMTBLException("Error in MIRENO BusinessLayer Component", e);
             }
         }
 
@@ -410,7 +409,7 @@ namespace MIRENO.BusinessLogic
             {
                 // Two IDs give a string like ["id1","id2"].
                 string TagIds = JsonConvert.SerializeObject(tags);
-                HybrisEntity hybrisEnity = ngService.GetHybrisXmlByTags("IntegrationAPI/GetSAPXML", TagIds).Result;
+                HybrisEntity hybrisEnity = ngService.GetHybrisXmlByTags("IntegrationAPI/GetSAPXML", TagIds).GetAwaiter().GetResult();
                 hybrisEnity.HYBRIS_ID = sHybrisProjectId;
                 hybrisEnity.ATTRIBUTES_LIST.JOB.HYBRIS_ID = sHybrisQuoteId;
                 

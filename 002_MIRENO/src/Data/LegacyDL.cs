@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 using Mireno.Common;
 using MIRENO.Legacy.LegacyModel;
@@ -48,11 +49,16 @@ namespace MIRENO.Data
 
                 return Utility.Deserialize<PROJECTLIST>(dom.xml);
             }
+            catch (LegacyECatException)
+            {
+                // The component's own error, thrown just above, keeps its message.
+                throw;
+            }
             catch (Exception ex)
             {
-                // Every exception from the try block, including the one thrown just above, is
-                // logged and replaced by a LegacyECatException whose detail is the inner exception
-                // text, or nothing after "Detail:" when there is no inner exception.
+                // Every other exception from the try block is logged and replaced by a
+                // LegacyECatException whose detail is the inner exception text, or nothing after
+                // "Detail:" when there is no inner exception.
                 LogHelper.WriteDebugLog("Method Name : GetProjects()  for Legact Ecat , " + ex.Message + "--" + ex.InnerException?.ToString());
 
                 throw new LegacyECatException("Error in LegacyECATIntegration Component. Detail:" + ex.InnerException?.ToString());
@@ -88,6 +94,10 @@ namespace MIRENO.Data
 
                 return Utility.Deserialize<TAGLIST>(dom.xml);
             }
+            catch (LegacyECatException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogHelper.WriteDebugLog("Ecat Method Name : GetTags()  for Legact Ecat , " + ex.Message + "--" + ex.InnerException?.ToString());
@@ -115,11 +125,15 @@ namespace MIRENO.Data
                 if (dom.xml.ToString().Contains("errorMessage"))
                 {
                     LegacyECAT err = Utility.Deserialize<LegacyECAT>(dom.xml.ToString());
-                    LogHelper.WriteDebugLog("Method Name : GetTagDetail()  for Legact Ecat , " + dom.ToString());
+                    LogHelper.WriteDebugLog("Method Name : GetTagDetail()  for Legact Ecat , " + dom.xml.ToString());
                     throw new LegacyECatException("Error in LegacyECATIntegration Component : " + err.errorMessage);
                 }
 
                 return dom.xml.ToString();
+            }
+            catch (LegacyECatException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -144,9 +158,9 @@ namespace MIRENO.Data
                 StringBuilder strTags = new StringBuilder();
                 foreach(TAG tag in tags)
                 {
-                    // Adds one element per tag with values inserted as-is, e.g. PDSG A1 and NAME
-                    // T1 give <Tag PDSG='A1'>T1</Tag>; an empty list gives an empty fragment.
-                    strTags.Append(string.Format("<Tag PDSG='{0}'>{1}</Tag>",tag.PDSG,tag.NAME));
+                    // Adds one element per tag with escaped values, e.g. PDSG A1 and NAME T1 give
+                    // <Tag PDSG='A1'>T1</Tag>; an empty list gives an empty fragment.
+                    strTags.Append(string.Format("<Tag PDSG='{0}'>{1}</Tag>", SecurityElement.Escape(tag.PDSG), SecurityElement.Escape(tag.NAME)));
                 }
 
                 

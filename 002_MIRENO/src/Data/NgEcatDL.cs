@@ -19,6 +19,8 @@ using System.Net;
 using Mireno.Common;
 using MIRENO.NgModel;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Mireno.Tests")]
+
 namespace MIRENO.Data
 {
     internal class NgEcatDL
@@ -128,12 +130,16 @@ namespace MIRENO.Data
 
 
             }
+            catch (EcatServiceException)
+            {
+                // A failed status keeps its own code and description.
+                throw;
+            }
             catch (Exception ex)
             {
-                // Every exception from the try block lands here, including the
-                // EcatServiceException raised for a failed status, and is replaced by a new one
-                // with code 400; the description prefers the inner exception's message, such as
-                // the network error wrapped by .Result.
+                // Any other exception is replaced by a new one with code 400; the description
+                // prefers the inner exception's message, such as the network error wrapped by
+                // .Result.
                 LogHelper.WriteDebugLog(ex.InnerException?.ToString() + "  Url:" + BaseAddress + serviceName);
                 throw new EcatServiceException()
                 {
@@ -200,6 +206,10 @@ namespace MIRENO.Data
                     }
                 }
 
+            }
+            catch (EcatServiceException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -281,11 +291,15 @@ namespace MIRENO.Data
 
                 };
             }
+            catch (EcatServiceException)
+            {
+                // Status errors raised above keep their status and description.
+                throw;
+            }
             catch (Exception ex)
             {
-                // Status errors raised above also end up here and are replaced by a 400 exception
-                // whose description starts with "Error Connecting To Ecat." followed by the caught
-                // exception's message.
+                // Any other exception is replaced by a 400 exception whose description starts
+                // with "Error Connecting To Ecat." followed by the caught exception's message.
                 throw new EcatServiceException()
                 {
                     ErrorCode = (int)(HttpStatusCode.BadRequest),

@@ -76,7 +76,6 @@ namespace MIRENO.Model.UI
         [XmlElement("PDSG")]
         public string PDSG { get; set; }
 
-        [XmlElement("UPTODATE")]
         [XmlElement("ValidForImport")]
         public string ValidForImport { get; set; }
 
