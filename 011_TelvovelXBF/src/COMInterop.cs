@@ -86,7 +86,7 @@ namespace Telvovel.XBF
             }
             catch (Exception ex)
             {
-                throw new COMInvokeMethodException(String.Format("Error invoking {0}.{1}. \n" + ex.Message, progID, methodName), ex);
+                throw new COMInvokeMethodException(String.Format("Error invoking {0}.{1}. \n{2}", progID, methodName, ex.Message), ex);
             }
             return result;
         }

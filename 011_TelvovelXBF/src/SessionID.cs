@@ -39,7 +39,7 @@ namespace Telvovel.XBF
             {
                 // A null string fails on the Length check with NullReferenceException before
                 // reaching this throw.
-                throw new ArgumentNullException("SessionID {0} was not supplied.", "sessionID");
+                throw new ArgumentNullException("sessionID", "SessionID was not supplied.");
             }
             else
             {

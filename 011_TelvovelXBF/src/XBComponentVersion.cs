@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Telvovel.XBF
 {
@@ -53,25 +54,25 @@ namespace Telvovel.XBF
             if (version.Length > startMinVersion + 1)
             {
                 // Major takes the text up to one digit after the first dot, so "2.35a" gives major
-                // 2.3 and the rest "5a". TryParse uses the current culture, and failure leaves
+                // 2.3 and the rest "5a". TryParse reads the dot in any culture, and failure leaves
                 // zero.
-                Double.TryParse(version.Substring(0, startMinVersion + 2), out _majorVersion);
+                Double.TryParse(version.Substring(0, startMinVersion + 2), NumberStyles.Float, CultureInfo.InvariantCulture, out _majorVersion);
                 minvor = version.Substring(startMinVersion + 2);
             }
             else
             {
-                Double.TryParse(version.Substring(0, startMinVersion), out _majorVersion);
+                Double.TryParse(version.Substring(0, startMinVersion), NumberStyles.Float, CultureInfo.InvariantCulture, out _majorVersion);
             }
         }
             else
             {
-                Double.TryParse(version, out _majorVersion);
+                Double.TryParse(version, NumberStyles.Float, CultureInfo.InvariantCulture, out _majorVersion);
             }
 
-        if (minvor.Length > 0)
+        if (minvor.Length > 0 && Char.IsDigit(minvor[0]))
             {
-                // Only one character becomes the minor version; a non-digit there leaves minor at
-                // 0 but is still consumed.
+                // Only one digit becomes the minor version; a letter there is left for the
+                // revision, so "2.3b" keeps minor 0 and revision "B".
                 Int32.TryParse(minvor.Substring(0, 1), out _minorVersion);
                 minvor = minvor.Substring(1);
             }

@@ -35,6 +35,36 @@ namespace Telvovel.Units.Tests
                 OnKeyPress(e);
                 return !e.Handled;
             }
+
+            public bool Key(Keys keys)
+            {
+                var msg = new Message();
+                return ProcessCmdKey(ref msg, keys);
+            }
+        }
+
+        [Fact]
+        public void NumTextBox_ClipboardKeys()
+        {
+            var form = new Form();
+            var box = new TypedNumTextBox();
+            form.Controls.Add(box);
+            form.Show();
+            box.Focus();
+            Assert.True(box.Focused);
+            box.Text = "";
+            Assert.True(box.Type('5'));
+
+            box.Text = "42";
+            box.SelectionLength = 0;
+            Assert.True(box.Key(Keys.C | Keys.Control));
+
+            Clipboard.SetText("7");
+            box.ReadOnly = true;
+            box.SelectAll();
+            Assert.True(box.Key(Keys.V | Keys.Control));
+            Assert.Equal("42", box.Text);
+            form.Close();
         }
 
         [Fact]
@@ -51,6 +81,15 @@ namespace Telvovel.Units.Tests
 
             box.Text = "abc";
             Assert.Equal(0m, box.Value);
+        }
+
+        [Fact]
+        public void XBComponentVersion_ReadsLetterRevisionInAnyCulture()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var version = new Telvovel.XBF.XBComponentVersion("2.3b");
+            Assert.Equal((2.3, 0, "B"), (version.MajorVersion, version.MinorVersion, version.MinorRevision));
+            Assert.True(new Telvovel.XBF.XBComponentVersion("2.3a") < version);
         }
 
         [Fact]

@@ -180,10 +180,11 @@ namespace Telvovel.XBF.UI.Controls
             set
             {
                 // While focused the text is taken as given, and Value follows through
-                // OnTextChanged.
+                // OnTextChanged; an empty text becomes "0", as the editing code needs one
+                // character.
                 if (Focused)
                 {
-                    base.Text = value;
+                    base.Text = String.IsNullOrEmpty(value) ? "0" : value;
                     return;
                 }
 
@@ -610,7 +611,9 @@ namespace Telvovel.XBF.UI.Controls
             }
             if (keyData == (Keys.C | Keys.Control))
             {
-                Clipboard.SetText(SelectedText);
+                // The clipboard takes no empty text, so nothing selected copies nothing.
+                if (SelectionLength > 0)
+                    Clipboard.SetText(SelectedText);
                 // Returning true keeps the default handling from running as well.
                 return true;
             }
@@ -624,20 +627,25 @@ namespace Telvovel.XBF.UI.Controls
             if (m.Msg == WM_PASTE)
             {
                 clearSelection();
-                // SendKeys queues the text as keystrokes, so the characters arrive later through
-                // OnKeyPress.
-                SendKeys.Send(Clipboard.GetText());
+                // As with Ctrl+V, each character is sent to this box alone and passes OnKeyPress.
+                var s = Clipboard.GetText();
+                for (var i = 0; i < s.Length; i++)
+                {
+                    sendCharKey(s[i]);
+                }
                 // Calls the base method directly, skipping this class's reparse, so only
                 // TextChanged subscribers are notified.
                 base.OnTextChanged(EventArgs.Empty);
             }
             else if (m.Msg == WM_COPY)
             {
-                Clipboard.SetText(SelectedText);
+                if (SelectionLength > 0)
+                    Clipboard.SetText(SelectedText);
             }
             else if (m.Msg == WM_CUT)
             {
-                Clipboard.SetText(SelectedText);
+                if (SelectionLength > 0)
+                    Clipboard.SetText(SelectedText);
                 clearSelection();
                 base.OnTextChanged(EventArgs.Empty);
             }
@@ -658,7 +666,8 @@ namespace Telvovel.XBF.UI.Controls
         /// </summary>
         private void clearSelection()
         {
-            if (SelectionLength == 0) return;
+            // A read-only box keeps its text.
+            if (ReadOnly || SelectionLength == 0) return;
             if (SelectedText.Length == Text.Length)
             {
                 // if all selected, replace entire text with 0

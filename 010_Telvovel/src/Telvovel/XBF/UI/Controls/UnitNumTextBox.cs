@@ -323,5 +323,13 @@ namespace Telvovel.XBF.UI.Controls
             // Returns the text unchanged; every label passes through here.
             return text;
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            // The tooltip is released with the control.
+            if (disposing)
+                _toolTip.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }
