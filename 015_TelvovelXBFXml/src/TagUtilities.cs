@@ -146,7 +146,8 @@ namespace Telvovel.XBF.Xml
       }
       set
       {
-        parseXPathOrParamFullName(value);
+        // The attribute name read before it is kept when there is no parameter name.
+        parseXPathOrParamFullName(value, _attributeName);
       }
     }
 

@@ -3,6 +3,7 @@ using System.Data.Odbc;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 using Microsoft.Win32;
 using Telvovel.XBF.Data;
 using Telvovel.XBF.Rules;
@@ -32,6 +33,12 @@ namespace Telvovel.XBF.Tests
 
             new TagLocation(Color).SetValue(tag, "Blue");
             Assert.Equal("Blue", new TagLocation(Color).GetValue(new TagXBDom(tag.TagsElement.ToString())));
+
+            // A location kept in settings XML is read back with its attribute name.
+            var serializer = new XmlSerializer(typeof(TagLocation));
+            var text = new StringWriter();
+            serializer.Serialize(text, new TagLocation("./TAG/L3Rules/Project/Application/System/Product/Rules", "BTLName"));
+            Assert.Equal("Unit.btl", ((TagLocation)serializer.Deserialize(new StringReader(text.ToString()))).GetValue(tag));
         }
 
         [Fact]
@@ -94,6 +101,11 @@ namespace Telvovel.XBF.Tests
             Func<string, object> session = sql => { using (var cnn = new OdbcConnection("DSN=MirenoSession")) { cnn.Open(); return new OdbcCommand(sql, cnn).ExecuteScalar(); } };
             session("CREATE TABLE SelectedAccessory (SessionID TEXT, Item TEXT)");
             session("INSERT INTO SelectedAccessory VALUES ('S1','a'),('1','b'),('S2','c')");
+
+            // A parameter built without a value takes its first one.
+            var flag = new PrimusParameter("Parameters.Switches.bLoadingTagFromXML", ParamDataType.Boolean);
+            flag.Value = true;
+            Assert.True(flag.Value);
 
             var config = new TagXMLXBuilderConfiguration(Tag("Unit.btl"));
             using (var rules = new PrimusRules(true))

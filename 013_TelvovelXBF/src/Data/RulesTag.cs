@@ -495,7 +495,18 @@ namespace Telvovel.XBF.Data
             Rules.ParametersChanged += Rules_ParametersChanged;
             Rules.InlineCalcFlagSet += Rules_InlineCalcFlagSet;
 
-            loadRulesFromTag(loadMethod);
+            try
+            {
+                loadRulesFromTag(loadMethod);
+            }
+            catch
+            {
+                // A failed load leaves the tag unbound, with no handlers on the rules instance.
+                Rules.ParametersChanged -= Rules_ParametersChanged;
+                Rules.InlineCalcFlagSet -= Rules_InlineCalcFlagSet;
+                _rules = null;
+                throw;
+            }
 
             // Set dirty values from parameters.
             rules.SetValue(valuesToSet);
@@ -1352,7 +1363,7 @@ namespace Telvovel.XBF.Data
             }
 
             attribute = productElement.Attribute("LastModified");
-            if (attribute == null || attribute.Value != lastModified.ToString())
+            if (attribute == null || attribute.Value != System.Xml.XmlConvert.ToString(lastModified, System.Xml.XmlDateTimeSerializationMode.RoundtripKind))
             {
                 productElement.SetAttributeValue("LastModified", lastModified);
                 isDirty = true;

@@ -424,7 +424,7 @@ namespace Telvovel.XBF.Data
                 {
                     // The exception is shown and then swallowed, so the local value stays changed
                     // even if the rules rejected it.
-                    Error.ShowMessage(string.Format("Tag '{0}' \n Error setting value in Rules for Parameter '{1}' \n Value = '{2}' \n" + ex.Message, this.Tag.Name, this.FullName, this._value));
+                    Error.ShowMessage(string.Format("Tag '{0}' \n Error setting value in Rules for Parameter '{1}' \n Value = '{2}' \n{3}", this.Tag.Name, this.FullName, this._value, ex.Message));
                 }
             }
             else

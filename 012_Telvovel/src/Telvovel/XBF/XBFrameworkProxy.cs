@@ -485,6 +485,8 @@ namespace Telvovel.XBF
 				projectName);
 			request.Parameters.Add(VariableTypeConstants.cbStringType, "pdsg",
 				pdsg);
+			request.Parameters.Add(VariableTypeConstants.cbXMLType, "tags",
+				tags.ToString());
 
 			// 'send back to MIRENO
 			string xml = _xbMessageSender.SendRequestToMIRENO(request);

@@ -35,9 +35,8 @@ namespace Telvovel.XBF.Rules
          if (this.ConfiguratorKey.Length == 0)
             return;
          
-         // The RegistryKey is never closed here.
-         RegistryKey key = Registry.LocalMachine.OpenSubKey(REG_KEY_CONFIG + this.ConfiguratorKey);
-         
+         // The RegistryKey is closed once read.
+         using (RegistryKey key = Registry.LocalMachine.OpenSubKey(REG_KEY_CONFIG + this.ConfiguratorKey))
          if (key != null)
          {
             try

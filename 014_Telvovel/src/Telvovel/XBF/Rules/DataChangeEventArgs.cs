@@ -17,11 +17,10 @@ namespace Telvovel.XBF.Rules
       /// </summary>
       public DataChangeEventArgs(int parameterID)
       {
-         // Only positive IDs are accepted. Zero or a negative value throws, although the exception
-         // type names a null argument.
+         // Only positive IDs are accepted; zero or a negative value is out of range.
          if (parameterID <= 0)
          {
-            throw new ArgumentNullException("parameterID");
+            throw new ArgumentOutOfRangeException("parameterID");
          }
          _parameterID = parameterID;
       }

@@ -17,8 +17,8 @@ namespace Telvovel.XBF.Rules
         private Dictionary<string, string> _properties = new Dictionary<string, string>();
 
         /// <summary>
-        /// Compares entries by position, so two rows with the same pairs in a different insertion
-        /// order are unequal. GetHashCode is not overridden to match.
+        /// Compares entries by key, so two rows with the same pairs in a different insertion order
+        /// are equal. GetHashCode is not overridden to match.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -35,14 +35,10 @@ namespace Telvovel.XBF.Rules
             {
                 return false;
             }
-            // ElementAt on a Dictionary is linear, making this loop quadratic in the column count.
-            for (int i = 0; i < Properties.Count; i++)
+            foreach (KeyValuePair<string, string> property in Properties)
             {
-                if (Properties.ElementAt(i).Key != row.Properties.ElementAt(i).Key)
-                {
-                    return false;
-                }
-                if (Properties.ElementAt(i).Value != row.Properties.ElementAt(i).Value)
+                string value;
+                if (!row.Properties.TryGetValue(property.Key, out value) || property.Value != value)
                 {
                     return false;
                 }

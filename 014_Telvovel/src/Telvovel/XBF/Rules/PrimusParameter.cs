@@ -173,8 +173,9 @@ namespace Telvovel.XBF.Rules {
         dynamic newValue = convertToMatchDataType( value );
 
         // Only a real change stores the value and raises ParameterChanged, so assigning the
-        // current value again fires no event.
-        if( _value != newValue ) {
+        // current value again fires no event. Equals also compares the empty string a parameter
+        // built without a value holds with a value of another type.
+        if( !object.Equals( _value , newValue ) ) {
           _value = newValue;
           doValueChangedActions();
           onParameterChanged( new ParameterChangedEventArgs( FullName ) );

@@ -431,6 +431,9 @@ namespace Telvovel.XBF.Rules
             // With no columns _valueKey stays empty and Rows stays empty.
             if (_columns.Count == 0)
             { 
+                ComRelease.Release(paramValues);
+                ComRelease.Release(paramColumns);
+                ComRelease.Release(paramData);
                 return;
             }
 

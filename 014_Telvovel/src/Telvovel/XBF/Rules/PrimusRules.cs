@@ -382,16 +382,14 @@ namespace Telvovel.XBF.Rules
 
         private void throwRulesException(string errorMsg = "", string operationName = "")
         {
-            throw new RulesException(string.Format("Operation {0} failed. \n" + errorMsg, operationName) as string);
+            throw new RulesException(string.Format("Operation {0} failed. \n{1}", operationName, errorMsg) as string);
         }
 
         private void throwRulesException(Exception ex, string operationName = "")
         {
             throw new RulesException(
-                string.Format("Operation {0} failed. \nSource: " +
-                                ex.Source + "\nMessage: " +
-                                ex.Message + "\nStackTrace: " +
-                                ex.StackTrace, operationName), ex);
+                string.Format("Operation {0} failed. \nSource: {1}\nMessage: {2}\nStackTrace: {3}",
+                                operationName, ex.Source, ex.Message, ex.StackTrace), ex);
         }
 
         private void terminateConfigurator()

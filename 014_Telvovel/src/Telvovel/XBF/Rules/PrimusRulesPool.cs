@@ -36,7 +36,8 @@ namespace Telvovel.XBF.Rules
          }
 
          // Count is zero only when the pool was built with zero or fewer instances or after
-         // disposal.
+         // disposal. The lock keeps threads calling at once from corrupting the queue.
+         lock (_rulesQueue)
          if (_rulesQueue.Count > 0)
          {
             // Dequeue and re-enqueue rotate the queue, so instances are handed out round robin and

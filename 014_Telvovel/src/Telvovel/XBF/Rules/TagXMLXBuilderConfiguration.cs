@@ -285,7 +285,7 @@ namespace Telvovel.XBF.Rules
 					{
 					}
 
-					throw new RulesException(String.Format("Exception when attempting to clear Session {0}from the Configurator Database (DSN '{1}') \n\n" + ex.Message, SessionID, ConfiguratorODBC));
+					throw new RulesException(String.Format("Exception when attempting to clear Session {0}from the Configurator Database (DSN '{1}') \n\n{2}", SessionID, ConfiguratorODBC, ex.Message));
 				}
 
 			}
@@ -454,9 +454,8 @@ namespace Telvovel.XBF.Rules
 			columns = pData.Columns;
 			values = pData.Values;
 
-			// Columns and Values are read again from param.Data here; the references fetched just
-			// above are the ones released below.
-			paramNode.Add(renderConstraintColumns(param.Data.Columns, param.Data.Values));
+			// The references fetched just above are rendered and then released below.
+			paramNode.Add(renderConstraintColumns(columns, values));
 
 			ComRelease.Release(values);
 			values = null;
