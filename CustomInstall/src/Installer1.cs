@@ -131,11 +131,11 @@ namespace CustomInstall
 
         private void UpdateConfigFile()
         {
-            string targetDir = Path.Combine(Path.GetDirectoryName(Context.Parameters["TARGETDIR"].ToString()), "MIRENO_UI.exe.config");
-            if (File.Exists(targetDir))
+            string configPath = Path.Combine(Path.GetDirectoryName(Context.Parameters["TARGETDIR"].ToString()), "MIRENO_UI.exe.config");
+            if (File.Exists(configPath))
             {
                 XmlDocument doc = new XmlDocument();
-                doc.Load(targetDir);
+                doc.Load(configPath);
                 XmlNode configtNode = doc.DocumentElement.SelectSingleNode("/configuration");
                 if (configtNode != null)
                 {
@@ -177,7 +177,7 @@ namespace CustomInstall
                                 hybrisNode.SetAttribute("value", "https://quotes.example/");
                                 configtNode.AppendChild(hybrisNode);
                             }
-                            doc.Save(targetDir);
+                            doc.Save(configPath);
                         }
                     }
                 }
