@@ -55,8 +55,8 @@ namespace MIRENO_UI
                     // "abcdTrue,42,Big%20Shop" gives true, "42", "Big Shop". It throws if the
                     // argument is shorter, has fewer than three fields or has a flag other than
                     // true/false.
-                    string params1 = args[0].Substring(4);
-                    string[] paramValueArray = params1.Split(',');
+                    string paramText = args[0].Substring(4);
+                    string[] paramValueArray = paramText.Split(',');
 
                     bool isNgEcatBool = Convert.ToBoolean(paramValueArray[0]);
                     string projectIdStrg = paramValueArray[1];
