@@ -132,7 +132,6 @@ namespace HybrisConnect.Component
         {
             // The token endpoint sits under the same root URL as the data services.
             string tokenUrl = BaseAddress + "authorizationserver/oauth/token";
-            Rootobject obj = new Rootobject();
 
             // The whole request is skipped when a token already exists; replacing an existing
             // token is done by resetToken instead.
@@ -230,7 +229,6 @@ namespace HybrisConnect.Component
             // token is overwritten; in this class only the retry branches of ServiceCall and
             // ServicePost call it.
             string tokenUrl = BaseAddress + "authorizationserver/oauth/token";
-            Rootobject obj = new Rootobject();            
             System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object s, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
 
             JsonDeserializer deserial = new JsonDeserializer();
