@@ -350,7 +350,7 @@ namespace MIRENO.BusinessLogic
             {
                 // ProjectID goes into the relative URL as given, e.g.
                 // "Tag/GetTagListEx?projectId=123".
-                var url = string.Format("Tag/GetTagListEx?projectId={0}", ProjectID);
+                var url = string.Format(ServiceName.GetTagList, ProjectID);
                 // GetAwaiter().GetResult() blocks like Result but throws the call's own
                 // exception, so a service error reaches the EcatServiceException catch below.
                 List<MIRENO.NgModel.Tag> tagList = ngService.GetTags(url).GetAwaiter().GetResult();
@@ -409,7 +409,7 @@ namespace MIRENO.BusinessLogic
             {
                 // Two IDs give a string like ["id1","id2"].
                 string TagIds = JsonConvert.SerializeObject(tags);
-                HybrisEntity hybrisEnity = ngService.GetHybrisXmlByTags("IntegrationAPI/GetSAPXML", TagIds).GetAwaiter().GetResult();
+                HybrisEntity hybrisEnity = ngService.GetHybrisXmlByTags(ServiceName.SendTagsXmlHybrisFormat, TagIds).GetAwaiter().GetResult();
                 hybrisEnity.HYBRIS_ID = sHybrisProjectId;
                 hybrisEnity.ATTRIBUTES_LIST.JOB.HYBRIS_ID = sHybrisQuoteId;
                 
