@@ -23,10 +23,10 @@ namespace MIRENO
         /// Set by whichever constructor runs and used by every method; nothing in this class
         /// replaces it afterwards.
         /// </summary>
-        ProjectService obj;
+        ProjectService projectService;
         public Service()
         {
-            obj = new ProjectService();
+            projectService = new ProjectService();
         }
 
         /// <summary>
@@ -35,14 +35,14 @@ namespace MIRENO
         /// </summary>
         public Service(bool IsNgEcat)
         {
-            obj = new ProjectService(IsNgEcat);
+            projectService = new ProjectService(IsNgEcat);
         }
 
         public TagEntityList GetTags(string projectName, string projectId)
         {
             try
             {
-                return obj.GetTags(projectName, projectId);
+                return projectService.GetTags(projectName, projectId);
             }
             catch (MIRENOException ex)
             {
@@ -65,7 +65,7 @@ namespace MIRENO
         {
             try
             {
-                return obj.GetTags(projectName, projectId, ref IsXrProject);
+                return projectService.GetTags(projectName, projectId, ref IsXrProject);
             }
             catch (MIRENOException ex)
             {
@@ -81,7 +81,7 @@ namespace MIRENO
         {
             try
             {
-                return obj.GetHybrisXmlByTags(projectName, tags, sHybrisProjectId, sHybrisQuoteId);
+                return projectService.GetHybrisXmlByTags(projectName, tags, sHybrisProjectId, sHybrisQuoteId);
             }
             catch (MIRENOException ex)
             {
@@ -101,7 +101,7 @@ namespace MIRENO
         {
             try
             {
-                return obj.GetQuoteMappingByProjectId(ProjectID, ProjectName);
+                return projectService.GetQuoteMappingByProjectId(ProjectID, ProjectName);
             }
             catch (MIRENOException ex)
             {
@@ -117,7 +117,7 @@ namespace MIRENO
         {
             try
             {
-                return obj.IsProjectMappedQ(ProjectID, ProjectName);
+                return projectService.IsProjectMappedQ(ProjectID, ProjectName);
             }
             catch (MIRENOException ex)
             {
@@ -133,7 +133,7 @@ namespace MIRENO
         {
             try
             {
-                return obj.IsQuoteMappedQ(HybrisQuoteId);
+                return projectService.IsQuoteMappedQ(HybrisQuoteId);
             }
             catch (MIRENOException ex)
             {
@@ -153,7 +153,7 @@ namespace MIRENO
         {
             try
             {
-                obj.RemoveQuoteMapping(HybrisQuoteId, ProjectID, ProjectName);
+                projectService.RemoveQuoteMapping(HybrisQuoteId, ProjectID, ProjectName);
             }
             catch (MIRENOException ex)
             {
@@ -171,7 +171,7 @@ namespace MIRENO
             {
                 // Five of the six arguments are strings, so a reordering here would still compile;
                 // keep the order matching ProjectService.QuoteMappingUpdate.
-                obj.QuoteMappingUpdate( HybrisProjectId,  HybrisQuoteId,  ProjectId,  IsActive, QuoteName, ProjectName); 
+                projectService.QuoteMappingUpdate( HybrisProjectId,  HybrisQuoteId,  ProjectId,  IsActive, QuoteName, ProjectName); 
             }
             catch (MIRENOException ex)
             {

@@ -124,8 +124,8 @@ namespace MIRENO.BusinessLogic
             // Only records whose DATATYPE is the string "0" are kept; the rest are dropped before
             // mapping.
             var tagres = tagList.TAG.Where(t => t.DATATYPE == "0");
-            TagEntityList tagres1 = new TagEntityList();
-            tagres1.TAG = new List<TagEntity>();
+            TagEntityList tagEntities = new TagEntityList();
+            tagEntities.TAG = new List<TagEntity>();
             foreach (var item in tagres)
             {
                 TagEntity tagEntity = new TagEntity();
@@ -159,10 +159,10 @@ namespace MIRENO.BusinessLogic
                     tagEntity.ValidForImport = "1";
 
 
-                tagres1.TAG.Add(tagEntity);
+                tagEntities.TAG.Add(tagEntity);
             }
 
-            return tagres1;
+            return tagEntities;
 
         }
 
@@ -176,8 +176,8 @@ namespace MIRENO.BusinessLogic
             LegacyDL legacyService = new LegacyDL();
             var tagList = legacyService.GetTags(projectName);
             var tagres = tagList.TAG.Where(t => t.DATATYPE == "0");
-            TagEntityList tagres1 = new TagEntityList();
-            tagres1.TAG = new List<TagEntity>();
+            TagEntityList tagEntities = new TagEntityList();
+            tagEntities.TAG = new List<TagEntity>();
             // Reset first, so that a true passed in by the caller does not survive for a project
             // without XR or SD3 tags.
             IsXrProject = false;
@@ -215,12 +215,12 @@ namespace MIRENO.BusinessLogic
 
 
 
-                    tagres1.TAG.Add(tagEntity);
+                    tagEntities.TAG.Add(tagEntity);
                 }
                 
             }
 
-            return tagres1;
+            return tagEntities;
 
         }
 

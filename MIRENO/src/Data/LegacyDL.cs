@@ -154,7 +154,7 @@ namespace MIRENO.Data
         {
             try
             {
-                string tagXml = string.Empty;
+                string commandXml = string.Empty;
                 StringBuilder strTags = new StringBuilder();
                 foreach(TAG tag in tags)
                 {
@@ -164,22 +164,22 @@ namespace MIRENO.Data
                 }
 
                 
-                tagXml = LegacyCommand.GetHybrisXML(projectName, strTags.ToString());
+                commandXml = LegacyCommand.GetHybrisXML(projectName, strTags.ToString());
                 
-                LogHelper.WriteDebugLog("Ecat Method Name : GetHybrisXML() Started , Command XML  :" + tagXml);
+                LogHelper.WriteDebugLog("Ecat Method Name : GetHybrisXML() Started , Command XML  :" + commandXml);
 
                 LegacyToHybrisXFer.LegacyECATPull pullObj = new LegacyToHybrisXFer.LegacyECATPull();
-                string dom = pullObj.PullNGECAT(ref tagXml);
+                string response = pullObj.PullNGECAT(ref commandXml);
 
-                LogHelper.WriteDebugLog("Ecat Method Name : GetHybrisXML() response xml :" + dom);
+                LogHelper.WriteDebugLog("Ecat Method Name : GetHybrisXML() response xml :" + response);
                 // Only this exact user-cancel reply becomes an empty HybrisEntity; there is no
                 // errorMessage check in this method, so any other reply goes straight to
                 // deserialization.
-                if(dom.Contains("<LegacyECAT><returnError>-1</returnError><errorMessage>User Canceled</errorMessage></LegacyECAT>"))
+                if(response.Contains("<LegacyECAT><returnError>-1</returnError><errorMessage>User Canceled</errorMessage></LegacyECAT>"))
                 {
                     return new HybrisEntity();
                 }
-                return Utility.Deserialize<HybrisEntity>(dom);
+                return Utility.Deserialize<HybrisEntity>(response);
             }
             catch (Exception ex)
             {
