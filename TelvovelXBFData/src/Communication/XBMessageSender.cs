@@ -84,10 +84,9 @@ namespace Telvovel.XBF.Communication
 			string messageID = "";
 			try
 			{
-				XBF110.Message _xbMessage = xbMessage;
-				// The router takes the message by reference, so a local copy is passed; failures
+				// The router takes the message by reference; failures
 				// are shown to the user and an empty ID is returned instead of throwing.
-				messageID = _framework.MessageRouter.SendMessage(ref _xbMessage);
+				messageID = _framework.MessageRouter.SendMessage(ref xbMessage);
 			}
 			catch (Exception ex)
 			{
