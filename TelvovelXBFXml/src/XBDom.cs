@@ -208,10 +208,10 @@ namespace Telvovel.XBF.Xml
         /// <returns>"" or the found attribute's string value </returns>
         public static string GetAttributeValueAsString(XElement root, string xPath, string attribute)
         {
-            var element = GetAttribute(root, xPath, attribute);
+            var foundAttribute = GetAttribute(root, xPath, attribute);
             // Both a missing element and a missing attribute give "", the same as an attribute
             // that is present but empty.
-            return element == null ? "" : element.Value;
+            return foundAttribute == null ? "" : foundAttribute.Value;
         }
 
         #endregion GetAttributeAsString
@@ -229,16 +229,16 @@ namespace Telvovel.XBF.Xml
         /// <returns>the found attribute's bool value, false otherwise</returns>
         public static bool GetAttributeValueAsBool(XElement root, string xPath, string attribute)
         {
-            var element = GetAttributeValueAsString(root, xPath, attribute);
+            var text = GetAttributeValueAsString(root, xPath, attribute);
             bool returnValue;
             // Text that bool.TryParse rejects is tried as an integer, so both "True" and "-1" read
             // as true. Empty or other text reads as false, as does a missing attribute.
-            if (bool.TryParse(element, out returnValue))
+            if (bool.TryParse(text, out returnValue))
             {
                 return returnValue;
             }
             int intValue;
-            if (int.TryParse(element, out intValue))
+            if (int.TryParse(text, out intValue))
             {
                 return intValue != 0;
             }
@@ -306,17 +306,17 @@ namespace Telvovel.XBF.Xml
         /// <returns> the bool if it was a bool, false otherwise</returns>
         public static bool GetElementValueAsBool(XElement root, string name, bool searchDescendants)
         {
-            var element = GetElementValueAsString(root, name, searchDescendants);
+            var text = GetElementValueAsString(root, name, searchDescendants);
             bool returnValue;
             // This uses the same rules as the attribute reader: first the bool literal, then any
             // nonzero integer counts as true, and anything else, including a missing element,
             // reads as false.
-            if (bool.TryParse(element, out returnValue))
+            if (bool.TryParse(text, out returnValue))
             {
                 return returnValue;
             }
             int intValue;
-            if (int.TryParse(element, out intValue))
+            if (int.TryParse(text, out intValue))
             {
                 return intValue != 0;
             }
@@ -332,16 +332,16 @@ namespace Telvovel.XBF.Xml
         /// <returns> the bool if it was a bool, false otherwise</returns>
         public static bool GetElementValueAsBool(XElement root, string xPath)
         {
-            var element = GetElementValueAsString(root, xPath);
+            var text = GetElementValueAsString(root, xPath);
             bool returnValue;
             // This is the XPath form of the same bool rules. It returns false when the element is
             // missing or when its text is not a bool or an integer.
-            if (bool.TryParse(element, out returnValue))
+            if (bool.TryParse(text, out returnValue))
             {
                 return returnValue;
             }
             int intValue;
-            if (int.TryParse(element, out intValue))
+            if (int.TryParse(text, out intValue))
             {
                 return intValue != 0;
             }
@@ -362,11 +362,11 @@ namespace Telvovel.XBF.Xml
         /// <returns> the DateTime if it was a DateTime, DateTime.MinValue otherwise</returns>
         public static DateTime GetElementValueAsDateTime(XElement root, string name, bool searchDescendants)
         {
-            var element = GetElementValueAsString(root, name, searchDescendants);
+            var text = GetElementValueAsString(root, name, searchDescendants);
             DateTime returnValue;
             // DateTime.TryParse uses the current culture. A missing element, empty text or
             // unparsable text all give DateTime.MinValue.
-            return DateTime.TryParse(element, out returnValue) ? returnValue : DateTime.MinValue;
+            return DateTime.TryParse(text, out returnValue) ? returnValue : DateTime.MinValue;
         }
 
         /// <summary>
@@ -378,9 +378,9 @@ namespace Telvovel.XBF.Xml
         /// <returns> the DateTime if it was a DateTime, DateTime.MinValue otherwise</returns>
         public static DateTime GetElementValueAsDateTime(XElement root, string xPath)
         {
-            var element = GetElementValueAsString(root, xPath);
+            var text = GetElementValueAsString(root, xPath);
             DateTime returnValue;
-            return DateTime.TryParse(element, out returnValue) ? returnValue : DateTime.MinValue;
+            return DateTime.TryParse(text, out returnValue) ? returnValue : DateTime.MinValue;
         }
 
         #endregion GetElementValueAsDateTime
@@ -397,11 +397,11 @@ namespace Telvovel.XBF.Xml
         /// <returns> the int if it was an int, BadIntValue otherwise</returns>
         public static int GetElementValueAsInt(XElement root, string name, bool searchDescendants)
         {
-            var element = GetElementValueAsString(root, name, searchDescendants);
+            var text = GetElementValueAsString(root, name, searchDescendants);
             int returnValue;
             // When the element is missing, its text is empty, so parsing fails and BadIntValue
             // comes back. No exception is thrown.
-            return int.TryParse(element, out returnValue) ? returnValue : BadIntValue;
+            return int.TryParse(text, out returnValue) ? returnValue : BadIntValue;
         }
 
         /// <summary>
@@ -413,9 +413,9 @@ namespace Telvovel.XBF.Xml
         /// <returns> the int if it was an int, BadIntValue otherwise</returns>
         public static int GetElementValueAsInt(XElement root, string xPath)
         {
-            var element = GetElementValueAsString(root, xPath);
+            var text = GetElementValueAsString(root, xPath);
             int returnValue;
-            return int.TryParse(element, out returnValue) ? returnValue : BadIntValue;
+            return int.TryParse(text, out returnValue) ? returnValue : BadIntValue;
         }
 
         #endregion GetElementValueAsInt
