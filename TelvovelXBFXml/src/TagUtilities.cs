@@ -382,7 +382,7 @@ namespace Telvovel.XBF.Xml
     {
       get
       {
-        return (bool)GetAttributeValueAsBool(RootElement, TagXPath_Rules, RulesAttributes_L3Modified);
+        return GetAttributeValueAsBool(RootElement, TagXPath_Rules, RulesAttributes_L3Modified);
       }
       set
       {
