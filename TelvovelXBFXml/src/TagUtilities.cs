@@ -170,9 +170,7 @@ namespace Telvovel.XBF.Xml
     public static string GetValue(TagXBDom tagDOM, TagLocation source)
     {
       string sourceValue;
-      XElement element = null;
-
-      element = XBDom.GetElement(tagDOM.RootElement, source.XPath);
+      XElement element = XBDom.GetElement(tagDOM.RootElement, source.XPath);
       if (element == null)
       {
         throw new ElementNotFoundTagException(source.XPath);
@@ -206,9 +204,7 @@ namespace Telvovel.XBF.Xml
       // Value needs to be formatted for the XML readers
       string targetValue = TagXBDom.FormatValueForXML(value);
 
-      XElement element = null;
-
-      element = XBDom.GetElement(tagDOM.RootElement, target.XPath);
+      XElement element = XBDom.GetElement(tagDOM.RootElement, target.XPath);
       if (element == null)
       {
         throw new ElementNotFoundTagException(target.XPath);
