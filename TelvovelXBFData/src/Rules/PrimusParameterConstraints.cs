@@ -512,10 +512,10 @@ namespace Telvovel.XBF.Rules
 
                 foreach (XElement col in xParam.Descendants("Column"))
                 {
-                    string colVal = col.Attribute("Caption").Value;
+                    string colName = col.Attribute("Caption").Value;
                     string rowVal = col.Descendants("Value").ElementAt(i).Value;
 
-                    paramRow.Properties.Add(colVal, rowVal);
+                    paramRow.Properties.Add(colName, rowVal);
                 }
                 _rows.Add(paramRow);
             }

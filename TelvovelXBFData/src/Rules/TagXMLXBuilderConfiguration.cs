@@ -349,15 +349,15 @@ namespace Telvovel.XBF.Rules
 				throw new RulesException("Rules node could not be found.");
 
 			IBT2ParameterBase parameterBase = rules.Configurator.Parameters;
-			IBT2LogicObjects lo = parameterBase.SubObjects;
-			for (int i = 0; i < lo.Count; i++)
+			IBT2LogicObjects subObjects = parameterBase.SubObjects;
+			for (int i = 0; i < subObjects.Count; i++)
 			{
-				IBT2LogicObject o = lo[i];
+				IBT2LogicObject subObject = subObjects[i];
 
 				//Only Parameters starting with 'Public' are eligible to be saved.
-				if (o.Name.ToUpper() == "PUBLIC")
+				if (subObject.Name.ToUpper() == "PUBLIC")
 				{
-					rulesElement = renderParameterTreeNode(o);
+					rulesElement = renderParameterTreeNode(subObject);
 					rulesElement.Name = "Rules";
 					rulesElement.SetAttributeValue("BTLName", Path.GetFileName(LibraryFile));
 					rulesElement.SetAttributeValue("SessionID", SessionID);
@@ -376,12 +376,12 @@ namespace Telvovel.XBF.Rules
 
 				// Every COM object taken from the engine is released as soon as it is used, so
 				// references are not held until garbage collection.
-				ComRelease.Release(o);
-				o = null;
+				ComRelease.Release(subObject);
+				subObject = null;
 			}
 
-			ComRelease.Release(lo);
-			lo = null;
+			ComRelease.Release(subObjects);
+			subObjects = null;
 
 			ComRelease.Release(parameterBase);
 			parameterBase = null;
@@ -411,19 +411,19 @@ namespace Telvovel.XBF.Rules
 
 			XElement group = new XElement("Group", new XAttribute("FullName", paramTreeNode.Fullname));
 
-			IBT2LogicObjects lo = paramTreeNode.SubObjects;
-			for (int i = 0; i < lo.Count; i++)
+			IBT2LogicObjects subObjects = paramTreeNode.SubObjects;
+			for (int i = 0; i < subObjects.Count; i++)
 			{
-				IBT2LogicObject o = lo[i];
+				IBT2LogicObject subObject = subObjects[i];
 
-				group.Add(renderParameterTreeNode(o));
+				group.Add(renderParameterTreeNode(subObject));
 
-				ComRelease.Release(o);
-				o = null;
+				ComRelease.Release(subObject);
+				subObject = null;
 			}
 
-			ComRelease.Release(lo);
-			lo = null;
+			ComRelease.Release(subObjects);
+			subObjects = null;
 
 			return group;
 		}
@@ -622,12 +622,12 @@ namespace Telvovel.XBF.Rules
 			}
 			else
 			{
-				foreach (string s in selectedLineItems)
+				foreach (string partNumber in selectedLineItems)
 				{
 					if (lineItemsToRestore.Length == 0)
-						lineItemsToRestore = s;
+						lineItemsToRestore = partNumber;
 					else
-						lineItemsToRestore += ";" + s;
+						lineItemsToRestore += ";" + partNumber;
 				}				
 			}
 
@@ -660,10 +660,10 @@ namespace Telvovel.XBF.Rules
 			// The form is the second to last dot separated segment, for example
 			// "Parameters.Public.ctlConfigure.grdX" gives "ctlConfigure". A name with no dot gives
 			// an empty string.
-			String[] fn = fullName.Split('.');
-			if (fn.Count() >= 2)
+			String[] nameParts = fullName.Split('.');
+			if (nameParts.Count() >= 2)
 			{
-				return fn[fn.Count() - 2];
+				return nameParts[nameParts.Count() - 2];
 			}
 
 			return "";
