@@ -382,7 +382,7 @@ namespace Telvovel.XBF.Rules
 
         private void throwRulesException(string errorMsg = "", string operationName = "")
         {
-            throw new RulesException(string.Format("Operation {0} failed. \n{1}", operationName, errorMsg) as string);
+            throw new RulesException(string.Format("Operation {0} failed. \n{1}", operationName, errorMsg));
         }
 
         private void throwRulesException(Exception ex, string operationName = "")
