@@ -508,9 +508,7 @@ namespace Telvovel.XBF.Rules {
     /// Returns XML representation of the parameter.
     /// </summary>
     public XElement ToXElement() {
-      XName elementName = "Element";
-
-      XElement xParam = new XElement( elementName ,
+      XElement xParam = new XElement( "Element" ,
         new XAttribute( "FullName" , FullName ) ,
         new XAttribute( "Name" , Name ) ,
         new XAttribute( "Form" , Form ) ,
