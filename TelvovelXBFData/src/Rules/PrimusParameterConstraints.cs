@@ -161,8 +161,7 @@ namespace Telvovel.XBF.Rules
         }
 
         /// <summary>
-        /// Throws KeyNotFoundException if a row lacks the value column, e.g. when _valueKey is
-        /// still empty because no columns were loaded.
+        /// Throws KeyNotFoundException if a row lacks the value column.
         /// </summary>
         public bool ContainsValue(string value)
         {
