@@ -357,10 +357,10 @@ namespace Telvovel.XBF.Data
                 return Parameters[fullName];
             }
 
-            // The session validity, part number and quantity parameters are created without
-            // indexed matching and without MIRENO notification; every other name gets both.
-            bool requiresMatchOnIndexedParam = false;
-            bool shouldNotifyMIRENO = false;
+            // The session validity, part number and quantity parameters are created as affecting
+            // neither configuration nor performance; every other name affects both.
+            bool affectsConfiguration = false;
+            bool affectsPerformance = false;
 
             switch (fullName)
             {
@@ -369,16 +369,16 @@ namespace Telvovel.XBF.Data
                 case "Parameters.Public.Session.ValidBaseUnit":
                 case "Parameters.Public.ctlConfigure.lblPartNumber":
                 case "Parameters.Public.ctlConfigure.uncQuantity":
-                    requiresMatchOnIndexedParam = false;
-                    shouldNotifyMIRENO = false;
+                    affectsConfiguration = false;
+                    affectsPerformance = false;
                     break;
                 default:
-                    requiresMatchOnIndexedParam = true;
-                    shouldNotifyMIRENO = true;
+                    affectsConfiguration = true;
+                    affectsPerformance = true;
                     break;
             }
 
-            IParameter parameter = new RulesTagPrimusParameter(this, fullName, requiresMatchOnIndexedParam, shouldNotifyMIRENO);
+            IParameter parameter = new RulesTagPrimusParameter(this, fullName, affectsConfiguration, affectsPerformance);
             if (parameter != null)
             {
                 // Stored under parameter.Key, which may differ from fullName; a later lookup by
