@@ -1426,17 +1426,17 @@ namespace Telvovel.XBF.Data
 
             string projectName = Project.Name;
             // Throws if any Property element lacks a name attribute.
-            XElement prodNameElement = tagElement.XPathSelectElement("./TAG/L3Rules/Project").Elements("Property")
+            XElement projectNameElement = tagElement.XPathSelectElement("./TAG/L3Rules/Project").Elements("Property")
                 .Where(e => e.Attribute("name").Value == "proj_name").Elements("Value").FirstOrDefault();
-            if (prodNameElement == null)
+            if (projectNameElement == null)
             {
                 var property = new XElement("Property", new XAttribute("name", "proj_name"), new XElement("Value", projectName));
                 tagElement.XPathSelectElement("./TAG/L3Rules/Project").Add(property);
                 isDirty = true;
             }
-            else if (prodNameElement.Value != projectName)
+            else if (projectNameElement.Value != projectName)
             {
-                prodNameElement.Value = projectName;
+                projectNameElement.Value = projectName;
                 isDirty = true;
             }
 
