@@ -14,7 +14,7 @@ namespace Telvovel.XBF.Units
                 var clsCon = new Unit32.clsUnits();
                 // Set before converting so the conversion follows the chosen unit system.
                 clsCon.CurrentUnitOfMeasure = targetUnitOfMeasure;
-                var metricValue = clsCon.CnvToDevice(englishValue, units);
+                var deviceValue = clsCon.CnvToDevice(englishValue, units);
 
                 string format;
                 // Only the format matching the target unit system is used.
@@ -25,9 +25,9 @@ namespace Telvovel.XBF.Units
 
                 // A null or empty format falls back to the default, culture-dependent ToString.
                 if (String.IsNullOrEmpty(format))
-                    displayValue = metricValue.ToString();
+                    displayValue = deviceValue.ToString();
                 else
-                    displayValue = metricValue.ToString(format);
+                    displayValue = deviceValue.ToString(format);
             }
             catch
             {
