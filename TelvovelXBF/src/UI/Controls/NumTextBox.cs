@@ -50,11 +50,11 @@ namespace Telvovel.XBF.UI.Controls
         private char _decimalSeparator = '.';
         private char _negativeSign = '-';
         private string _formatString = "";
+        protected decimal _value;
         /// <summary>
         /// Set while the text is rewritten from Value, so the TextChanged that follows does not
         /// parse it back. A formatted display text need not parse back to the same number.
         /// </summary>
-        protected decimal _value;
         protected bool _lockValue;
 
         public NumTextBox()
@@ -563,7 +563,7 @@ namespace Telvovel.XBF.UI.Controls
 
                     #endregion
 
-                #region 0*.*
+                #region -0*.*
 
                 else if (Text.Length >= 2 && Text.Substring(0, 2) == _negativeSign + "0" && indexOfDecimal == 3
                          && SelectionStart <= 2)
