@@ -188,12 +188,10 @@ namespace Telvovel.XBF.UI.Controls
                     return;
                 }
 
-                var newText = value;
-
                 // Unfocused, the text is parsed into Value and then redisplayed. With FormatString
                 // "0.00", assigning "3" shows "3.00". A null or empty string falls back to the
                 // current text.
-                updateValueFromText(newText);
+                updateValueFromText(value);
                 updateTextFromValue();
             }
         }
