@@ -47,7 +47,7 @@ namespace Telvovel.XBF
                 return;
             }
 
-        string minvor = "";
+        string minorText = "";
         if (version.Contains("."))
         {
             int startMinVersion = version.IndexOf(".");
@@ -57,7 +57,7 @@ namespace Telvovel.XBF
                 // 2.3 and the rest "5a". TryParse reads the dot in any culture, and failure leaves
                 // zero.
                 Double.TryParse(version.Substring(0, startMinVersion + 2), NumberStyles.Float, CultureInfo.InvariantCulture, out _majorVersion);
-                minvor = version.Substring(startMinVersion + 2);
+                minorText = version.Substring(startMinVersion + 2);
             }
             else
             {
@@ -69,19 +69,19 @@ namespace Telvovel.XBF
                 Double.TryParse(version, NumberStyles.Float, CultureInfo.InvariantCulture, out _majorVersion);
             }
 
-        if (minvor.Length > 0 && Char.IsDigit(minvor[0]))
+        if (minorText.Length > 0 && Char.IsDigit(minorText[0]))
             {
                 // Only one digit becomes the minor version; a letter there is left for the
                 // revision, so "2.3b" keeps minor 0 and revision "B".
-                Int32.TryParse(minvor.Substring(0, 1), out _minorVersion);
-                minvor = minvor.Substring(1);
+                Int32.TryParse(minorText.Substring(0, 1), out _minorVersion);
+                minorText = minorText.Substring(1);
             }
 
-        if (minvor.Length > 0)
+        if (minorText.Length > 0)
             {
                 // Upper-casing makes the revision compare case-insensitively against other parsed
                 // versions.
-                _minorRevision = minvor.ToUpper();
+                _minorRevision = minorText.ToUpper();
             }
     }
 
